@@ -1,0 +1,12 @@
+using RalteRex.ViewModels;
+
+namespace RalteRex;
+
+public partial class ChangePasswordPage : ContentPage
+{
+    public ChangePasswordPage(ChangePasswordPageViewModel viewModel)
+    {
+        InitializeComponent();
+        BindingContext = viewModel;
+    }
+}

@@ -1,0 +1,12 @@
+using RalteRex.ViewModels;
+
+namespace RalteRex;
+
+public partial class FeedbackPage : ContentPage
+{
+    public FeedbackPage(FeedbackPageViewModel viewModel)
+    {
+        InitializeComponent();
+        BindingContext = viewModel;
+    }
+}

@@ -1,0 +1,20 @@
+using RalteRex.ViewModels;
+
+namespace RalteRex;
+
+public partial class MediaPlayerPage : ContentPage
+{
+	public MediaPlayerPage(MediaPlayerPageViewModel viewModel)
+	{
+		InitializeComponent();
+		BindingContext = viewModel;
+    }
+
+    protected override void OnDisappearing()
+    {
+        base.OnDisappearing();
+		medicaControll.Stop();
+		medicaControll.Dispose();
+    }
+
+}

@@ -1,0 +1,14 @@
+using RalteRex.ViewModels;
+
+namespace RalteRex;
+
+public partial class MyProductPage : ContentPage
+{
+	public MyProductPage(MyProductPageViewModel viewModel)
+	{
+		InitializeComponent();
+		BindingContext = viewModel;
+	}
+
+
+}

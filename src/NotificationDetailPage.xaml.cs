@@ -1,0 +1,12 @@
+using RalteRex.ViewModels;
+
+namespace RalteRex;
+
+public partial class NotificationDetailPage : ContentPage
+{
+    public NotificationDetailPage(NotificationDetailPageViewModel viewModel)
+    {
+        InitializeComponent();
+        BindingContext = viewModel;
+    }
+}

@@ -1,0 +1,11 @@
+namespace RalteRex;
+
+public partial class PackageDetails : ContentPage
+{
+    public PackageDetails(ViewModels.PackageDetailsViewModel viewModel)
+    {
+        InitializeComponent();
+
+        BindingContext = viewModel;
+    }
+}

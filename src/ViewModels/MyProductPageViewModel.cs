@@ -1,0 +1,60 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using System.Collections.ObjectModel;
+using System.Text.Json;
+using Dto;
+using Services;
+using Utility;
+
+namespace RalteRex.ViewModels
+{
+    public partial class MyProductPageViewModel : BaseViewModel
+    {
+        [ObservableProperty]
+        private ObservableCollection<Pack> _allPackages = new ObservableCollection<Pack>();
+        private readonly GetService _getService;
+        public MyProductPageViewModel(GetService getService, PostService postService) : base(getService, postService)
+        {
+            _getService = getService;
+            // Loading starts in the constructor without being awaited. The list fills in when the
+            // request completes.
+            GetPackages();
+        }
+        public async void GetPackages()
+        {
+            IsRunning = true;
+            ResponseViewModel productsTypeIState = new();
+            productsTypeIState = await _getService.PaidProductsGetAsync();
+            var resultCode = productsTypeIState.Result;
+            var value = productsTypeIState.Data;
+
+            // Only a 200 result replaces AllPackages. Other codes keep what is already shown.
+            if (resultCode == 200)
+            {
+
+                var categoryPack = JsonSerializer.Deserialize<List<Pack>>(value);
+                if (categoryPack.Count > 0)
+                    foreach (Pack item in categoryPack)
+                    {
+                        // Here an empty ImageUrl, not a HasImage flag, chooses between the remote
+                        // prefix and the bundled logo.
+                        if (!string.IsNullOrEmpty(item.ImageUrl))
+                        {
+                            item.ImageUrl = Utility.Urls.PackImage2 + item.ImageUrl;
+
+                        }
+                        else
+                        {
+                            item.ImageUrl = "new_logo.png";
+
+                        }
+                    }
+                // Replacing the whole collection raises one change notification for the bound
+                // list.
+                AllPackages = new ObservableCollection<Pack>(categoryPack);
+            }
+            IsRunning = false;
+        }
+        [ObservableProperty]
+        private bool _isRunning;
+    }
+}

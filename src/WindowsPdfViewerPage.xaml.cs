@@ -1,0 +1,12 @@
+using RalteRex.ViewModels;
+
+namespace RalteRex;
+
+public partial class WindowsPdfViewerPage : ContentPage
+{
+	public WindowsPdfViewerPage(WindowsPdfViewerPageViewModel viewModel)
+	{
+		InitializeComponent();
+        BindingContext = viewModel;
+    }
+}
