@@ -1,13 +1,6 @@
 using RalteRex.Services;
-using RalteRex.View;
-using RalteRex.ViewModels.MainVM;
 using RalteRex.Views;
-using RalteRex.Views.MainPageItems;
-using RalteRex.Views.UIEffects;
 using Microsoft.Maui.LifecycleEvents;
-using RalteRex.Views.UnitsView;
-using RalteRex.Views.AcademyView;
-using RalteRex.Views.Platforms.Android;
 using Utility;
 using Microsoft.Maui.Storage;
 using static Microsoft.Maui.Storage.FileSystem;

@@ -1,13 +1,4 @@
-using RalteRex.View;
-using RalteRex.View.ModalView;
 using RalteRex.Views;
-using RalteRex.Views.AcademyView;
-using RalteRex.Views.AuthenticationPage;
-using RalteRex.Views.DemoPage;
-using RalteRex.Views.MainPageItems;
-using RalteRex.Views.Test;
-using RalteRex.Views.UnitsView;
-using CTS.ViewModels.SiteMapVM;
 
 namespace RalteRex
 {

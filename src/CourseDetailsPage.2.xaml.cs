@@ -1,17 +1,12 @@
 using RalteRex.ViewModels;
 using CommunityToolkit.Maui.Converters;
 using Microsoft.Maui.Controls.Internals;
+using Button = Microsoft.Maui.Controls.Button;
 
 namespace RalteRex;
 
 public partial class CourseDetailsPage : ContentPage
 {
-	public CourseDetailsPage(CourseDetailsPageViewModel viewModel)
-	{
-		InitializeComponent();
-		BindingContext = viewModel;
-	}
-
 	private void InitializeComponent()
 	{
 		var priceColor = Color.FromArgb("#0D6EFD");
@@ -271,5 +266,51 @@ public partial class CourseDetailsPage : ContentPage
 		content.Children.Add(packagesView);
 
 		Content = new ScrollView { Content = content };
+	}
+
+	private View LoadDataTemplate()
+	{
+		var card = new Frame
+		{
+			CornerRadius = 12,
+			Padding = new Thickness(0),
+			HasShadow = false,
+			Margin = new Thickness(8)
+		};
+		card.SetAppThemeColor(VisualElement.BackgroundColorProperty, Colors.White, Color.FromArgb("#2A2A2A"));
+
+		var cardGrid = new Grid
+		{
+			RowDefinitions =
+			{
+				new RowDefinition { Height = GridLength.Auto },
+				new RowDefinition { Height = GridLength.Auto }
+			}
+		};
+
+		var tap = new TapGestureRecognizer();
+		tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("PackageSelectedCommand"));
+		tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+		cardGrid.GestureRecognizers.Add(tap);
+
+		var packageImage = new Image { Aspect = Aspect.AspectFit };
+		Grid.SetRow(packageImage, 0);
+		packageImage.SetBinding(Image.SourceProperty, new Binding("ImageUrl"));
+		cardGrid.Children.Add(packageImage);
+
+		var nameLabel = new Label
+		{
+			FontAttributes = FontAttributes.Bold,
+			FontSize = 14,
+			Margin = new Thickness(8, 6, 8, 8),
+			LineBreakMode = LineBreakMode.TailTruncation
+		};
+		Grid.SetRow(nameLabel, 1);
+		nameLabel.SetBinding(Label.TextProperty, new Binding("Name"));
+		nameLabel.SetAppThemeColor(Label.TextColorProperty, Colors.Black, Colors.White);
+		cardGrid.Children.Add(nameLabel);
+
+		card.Content = cardGrid;
+		return card;
 	}
 }

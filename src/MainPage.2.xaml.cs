@@ -1,4 +1,3 @@
-using RalteRex.Models;
 using RalteRex.ViewModels;
 using Microsoft.Maui.Controls.Xaml;
 
@@ -7,11 +6,6 @@ namespace RalteRex
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage : ContentPage
     {
-        public MainPage()
-        {
-            InitializeComponent();
-        }
-
         private static DataTemplate CreateTileTemplate()
         {
             return new DataTemplate(() =>

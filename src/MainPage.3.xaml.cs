@@ -1,10 +1,5 @@
 using System.Security.Cryptography;
 using System.Text.Json;
-using RalteRex.DTO;
-using RalteRex.Extensions;
-using RalteRex.Generals.Enums;
-using RalteRex.Helpers;
-using RalteRex.Models;
 using RalteRex.ViewModels;
 using RalteRex.Views;
 
@@ -24,6 +19,7 @@ namespace RalteRex
         {
             InitializeComponent();
             BindingContext = vm;
+            indicatorView.Count = carouselView.ItemsSource.Cast<sliderImage>().Count();
         }
 
         private DataTemplate CreatePackItemTemplate()

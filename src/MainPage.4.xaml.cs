@@ -4,20 +4,6 @@ namespace RalteRex;
 
 public partial class MainPage : ContentPage
 {
-	public MainPage()
-	{
-		InitializeComponent();
-	}
-	protected override void OnAppearing()
-	{
-		base.OnAppearing();
-		if (BindingContext is MainPageViewModel viewModel)
-		{
-			viewModel.LoadCommand.Execute(null);
-
-		}
-	}
-
 	private static readonly Color DiscountColor = Color.FromArgb("#FF6A49");
 	private static readonly Color PriceColor = Color.FromArgb("#0D6EFD");
 

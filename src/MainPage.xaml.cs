@@ -1,5 +1,7 @@
 using RalteRex.Services;
 using RalteRex.ViewModels;
+using Microsoft.Maui.Controls.Shapes;
+using Button = Microsoft.Maui.Controls.Button;
 
 namespace RalteRex;
 
@@ -7,14 +9,6 @@ public partial class MainPage : ContentPage
 {
     private CarouselView carouselView;
     private IndicatorView indicatorView;
-
-    public MainPage()
-    {
-        InitializeComponent();
-
-
-        indicatorView.Count = carouselView.ItemsSource.Cast<sliderImage>().Count();
-    }
 
     [System.Diagnostics.CodeAnalysis.MemberNotNull(nameof(carouselView), nameof(indicatorView))]
     private void InitializeComponent()
@@ -88,7 +82,7 @@ public partial class MainPage : ContentPage
             IsScrollAnimated = true,
             IsBounceEnabled = false,
             Loop = true,
-            ItemTemplate = new DataTemplate(CreateSliderItemView)
+            ItemTemplate = new DataTemplate(LoadDataTemplate)
         };
         carouselView.SetBinding(ItemsView.ItemsSourceProperty, "SliderImages");
         sliderFrame.Content = carouselView;
@@ -138,7 +132,7 @@ public partial class MainPage : ContentPage
                 HorizontalItemSpacing = 10,
                 VerticalItemSpacing = 10
             },
-            ItemTemplate = new DataTemplate(CreateTileItemView)
+            ItemTemplate = CreateTileTemplate()
         };
         tilesView.SetBinding(ItemsView.ItemsSourceProperty, "Tiles");
         mainLayout.Children.Add(new ScrollView { Content = tilesView });
@@ -190,7 +184,7 @@ public partial class MainPage : ContentPage
                 HorizontalItemSpacing = 20,
                 VerticalItemSpacing = 20
             },
-            ItemTemplate = new DataTemplate(CreateDiscountPackageView),
+            ItemTemplate = CreatePackItemTemplate(),
             EmptyView = new ActivityIndicator
             {
                 Color = Colors.Orange,
@@ -240,7 +234,7 @@ public partial class MainPage : ContentPage
                 HorizontalItemSpacing = 20,
                 VerticalItemSpacing = 20
             },
-            ItemTemplate = new DataTemplate(CreateNewPackageView),
+            ItemTemplate = CreatePackTemplate(),
             EmptyView = new ActivityIndicator
             {
                 Color = Colors.Orange,
@@ -303,5 +297,86 @@ public partial class MainPage : ContentPage
         mainLayout.Children.Add(blogLayout);
 
         Content = new ScrollView { Content = mainLayout };
+    }
+
+    private View CreateBlogPostView()
+    {
+        var blogCard = new Grid
+        {
+            WidthRequest = 280,
+            HeightRequest = 200,
+            Margin = new Thickness(8)
+        };
+
+        var postTap = new TapGestureRecognizer();
+        postTap.SetBinding(TapGestureRecognizer.CommandProperty, "PostSelectedCommand");
+        postTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+        blogCard.GestureRecognizers.Add(postTap);
+
+        // Cover with rounded corners
+        var cover = new Image
+        {
+            Aspect = Aspect.AspectFill,
+            Clip = new RoundRectangleGeometry { CornerRadius = new CornerRadius(16), Rect = new Rect(0, 0, 280, 200) }
+        };
+        cover.SetBinding(Image.SourceProperty, "Cover");
+        blogCard.Children.Add(cover);
+
+        // Translucent gradient over the cover
+        blogCard.Children.Add(new BoxView
+        {
+            Background = new LinearGradientBrush(
+                new GradientStopCollection
+                {
+                    new GradientStop(Color.FromArgb("#00000000"), 0.3f),
+                    new GradientStop(Color.FromArgb("#80000000"), 1.0f)
+                },
+                new Point(0, 0),
+                new Point(0, 1)),
+            Clip = new RoundRectangleGeometry { CornerRadius = new CornerRadius(16), Rect = new Rect(0, 0, 280, 200) }
+        });
+
+        // Time and title
+        var textLayout = new StackLayout
+        {
+            Padding = new Thickness(12),
+            VerticalOptions = LayoutOptions.End,
+            Spacing = 4
+        };
+
+        var timeLayout = new StackLayout
+        {
+            Orientation = StackOrientation.Horizontal,
+            Spacing = 4
+        };
+        timeLayout.Children.Add(new Image
+        {
+            Source = ImageSource.FromFile("clock.png"),
+            WidthRequest = 14,
+            HeightRequest = 14
+        });
+        var timeLabel = new Label
+        {
+            FontSize = 12,
+            TextColor = Colors.White,
+            VerticalOptions = LayoutOptions.Center
+        };
+        timeLabel.SetBinding(Label.TextProperty, "Time");
+        timeLayout.Children.Add(timeLabel);
+        textLayout.Children.Add(timeLayout);
+
+        var postTitle = new Label
+        {
+            FontSize = 14,
+            FontAttributes = FontAttributes.Bold,
+            TextColor = Colors.White,
+            LineBreakMode = LineBreakMode.TailTruncation,
+            MaxLines = 2
+        };
+        postTitle.SetBinding(Label.TextProperty, "PostTitle");
+        textLayout.Children.Add(postTitle);
+        blogCard.Children.Add(textLayout);
+
+        return blogCard;
     }
 }

@@ -1,23 +1,7 @@
-using RalteRex.Models;
 using RalteRex.Services;
-using RalteRex.View;
-using RalteRex.View.ModalView;
-using RalteRex.View.ModalView.CustomAlert;
 using RalteRex.Views;
-using RalteRex.Views.AcademyView;
-using RalteRex.Views.AuthenticationPage;
-using RalteRex.Views.DemoPage;
-using RalteRex.Views.MainPageItems;
-using RalteRex.Views.UIEffects;
-using RalteRex.Views.UnitsView;
-using RalteRex.Views.SiteMap;
-using CommunityToolkit.Maui;
-using CommunityToolkit.Maui.Core;
 using Maui.PDFView;
 using Microsoft.Extensions.DependencyInjection;
-using Core;
-using CTS.ViewModels.SiteMapVM;
-using RalteRex.Helpers;
 #if WINDOWS
 using Microsoft.Maui.LifecycleEvents;
 #endif
@@ -42,25 +26,11 @@ namespace RalteRex
 
             builder.Services.AddTransient<MainPage>();
 
-          
-            builder.Services.AddTransient<ApiController>();
-            if (DevicePlatform.Android == DevicePlatform.Android)
-            {
-                builder.Services.AddTransient<ApiAndroid>();
-            }
-            builder.Services.AddKeyboardEntryHandler();
-
-            builder.Services.AddSingleton<IPopupService, PopupService>();
 
             builder.Services.AddSingleton<LoginPage>();
-           
-
-            builder.Services.AddSingleton<SelectCustomerPage>();
 
 
             builder.Services.AddTransient<ChangePasswordPage>();
-
-            builder.Services.AddTransient<FilterPopup>();
 
 
             builder.Services.AddTransient<CTS_ProfilePage>();
@@ -78,9 +48,6 @@ namespace RalteRex
             builder.Services.AddTransient<UpdatePage>();
          
 
-            builder.Services.AddTransient<PopForm>();
-         
-
             builder.Services.AddTransient<RulesPage>();
 
            
@@ -95,8 +62,6 @@ namespace RalteRex
 
             builder.Services.AddTransient<EmptyView>();
 
-            builder.Services.AddTransient<VersionHistoryPage>();
-
             builder.Services.AddTransient<PackageDetails>();
 
             builder.Services.AddTransient<DemoScreenPage>();
@@ -106,7 +71,6 @@ namespace RalteRex
             builder.Services.AddTransient<ShowAllProductsPage>();
 
             builder.Services.AddSingleton<IAlertService, AlertService>();
-            builder.Services.AddTransient<CustomAlertPage>();
 
             builder.Services.AddTransient<FilePage>();
 
@@ -116,7 +80,41 @@ namespace RalteRex
             builder.Services.AddTransient<CourseCategoriesPage>();
             builder.Services.AddTransient<WindowsPdfViewerPage>();
             builder.Services.AddTransient<FileDownloaderPage>();
-            builder.Services.AddTransient<EdgeToEdgeContentPage>();
+
+            builder.Services.AddSingleton<HttpClient>();
+            builder.Services.AddTransient<GetService>();
+            builder.Services.AddTransient<PostService>();
+            builder.Services.AddSingleton<IDeviceIdentifierService, DeviceIdentifierService>();
+            builder.Services.AddTransient<IFileDownloader, FileDownloader>();
+
+            builder.Services.AddTransient<AboutPageViewModel>();
+            builder.Services.AddTransient<BlogPostDetailsPageViewModel>();
+            builder.Services.AddTransient<CTS_ProfilePageViewModel>();
+            builder.Services.AddTransient<ChangePasswordPageViewModel>();
+            builder.Services.AddTransient<CompleteProfilePageViewModel>();
+            builder.Services.AddTransient<CourseCategoriesPageViewModel>();
+            builder.Services.AddTransient<CourseDetailsPageViewModel>();
+            builder.Services.AddTransient<DemoScreenPageViewModel>();
+            builder.Services.AddTransient<FeedbackPageViewModel>();
+            builder.Services.AddTransient<FileDownloaderPageViewModel>();
+            builder.Services.AddTransient<FilePageViewModel>();
+            builder.Services.AddTransient<ImageViewerPageViewModel>();
+            builder.Services.AddTransient<LoginAppViewModel>();
+            builder.Services.AddTransient<LoginPageViewModel>();
+            builder.Services.AddTransient<MainPageViewModel>();
+            builder.Services.AddTransient<MainScreenPageViewModel>();
+            builder.Services.AddTransient<MainTabbedPageViewModel>();
+            builder.Services.AddTransient<MediaPlayerPageViewModel>();
+            builder.Services.AddTransient<MyPackagePageViewModel>();
+            builder.Services.AddTransient<MyProductPageViewModel>();
+            builder.Services.AddTransient<NotificationDetailPageViewModel>();
+            builder.Services.AddTransient<NotificationsPageViewModel>();
+            builder.Services.AddTransient<PackageDetailsViewModel>();
+            builder.Services.AddTransient<RulesPageViewModel>();
+            builder.Services.AddTransient<ShowAllProductsPageViewModel>();
+            builder.Services.AddTransient<UpdatePageViewModel>();
+            builder.Services.AddTransient<VerificationPageViewModel>();
+            builder.Services.AddTransient<WindowsPdfViewerPageViewModel>();
 
             #endregion
 
@@ -140,9 +138,6 @@ namespace RalteRex
                 });
             });
 #endif
-
-            builder.Services.AddTransient<SiteMapViewModel>();
-            builder.Services.AddTransient<SiteMapPage>();
 
 
             return builder.Build();

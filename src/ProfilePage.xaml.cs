@@ -6,7 +6,7 @@ namespace RalteRex
     {
         // ProfilePage: Represents the user's profile page, including wallet details and actions like charge, feedback, and logout.
         // Inherits from: ContentPage
-        public ProfilePage(ProfilePageViewModel viewModel)
+        public ProfilePage(CTS_ProfilePageViewModel viewModel)
         {
             InitializeComponent();
             this.BindingContext = viewModel;

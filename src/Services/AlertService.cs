@@ -1,16 +1,11 @@
-using RalteRex.View.ModalView.CustomAlert;
 using System.Threading.Tasks;
 
 namespace RalteRex.Services
 {
     public class AlertService: IAlertService
     {
-        private readonly Page _page;
-
-        public AlertService()
-        {
-            _page = Application.Current?.MainPage;
-        }
+        // Read at each alert: the service is built before the shell becomes the main page.
+        private Page _page => Application.Current?.MainPage;
 
         public Task ShowAlertAsync(string title, string message, string cancel)
         {

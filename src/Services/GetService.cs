@@ -15,8 +15,7 @@ namespace Services
     {
         public GetService(HttpClient httpClient) : base(httpClient)
         {
-            // Set here rather than from Urls.ROOT_URL, so the two must be changed together.
-            this.BaseUrl = "https://app-server.example";
+            this.BaseUrl = Urls.ROOT_URL;
         }
 
         public async Task<ResponseViewModel> PacksGetAsync(string CompanyId)

@@ -8,10 +8,10 @@ namespace Utility
 
         /// <summary>
         /// Static fields initialize in order, so ROOT_URL must stay above every field built from
-        /// it. GetService and PostService set their own BaseUrl, so changing this alone does not
-        /// move API calls.
+        /// it. GetService and PostService take their BaseUrl from it. The environment variable
+        /// RALTEREX_SERVER_URL points the app at another server.
         /// </summary>
-        public static string ROOT_URL = "https://app-server.example";
+        public static string ROOT_URL = Environment.GetEnvironmentVariable("RALTEREX_SERVER_URL") ?? "https://app-server.example";
         /// <summary>
         /// The trailing slash lets a file name be appended directly.
         /// </summary>

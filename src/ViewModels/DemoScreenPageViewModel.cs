@@ -129,7 +129,7 @@ namespace RalteRex.ViewModels
             if (selectedButton.IsLeaf)
             {
                 if (selectedButton.IsPublic)
-                    await Shell.Current.GoToAsync(nameof(Pages.FilePage),true,new Dictionary<string, object> { { "ButtonId", selectedButton.Id} });
+                    await Shell.Current.GoToAsync(nameof(Views.FilePage),true,new Dictionary<string, object> { { "ButtonId", selectedButton.Id} });
 
             }
             else

@@ -1,4 +1,3 @@
-using RalteRex.Utility;
 using Dto.Request;
 using Microsoft.Maui.Devices;
 using CommunityToolkit.Mvvm.ComponentModel;

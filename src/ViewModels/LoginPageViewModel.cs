@@ -1,5 +1,4 @@
 using RalteRex.Services;
-using RalteRex.Utility;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Dto;

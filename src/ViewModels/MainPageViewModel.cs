@@ -51,7 +51,7 @@ namespace RalteRex.ViewModels
         [RelayCommand]
         async void ShowAllNew()
         {
-            await Shell.Current.GoToAsync(state: nameof(Views.ShowAllProductsPage), animate: true, new Dictionary<string, object>
+            await Shell.Current.GoToAsync(state: nameof(ShowAllProductsPage), animate: true, new Dictionary<string, object>
             {
                 ["ShowType"] = "New"
             });
@@ -60,7 +60,7 @@ namespace RalteRex.ViewModels
         [RelayCommand]
         async void ShowAllDiscount()
         {
-            await Shell.Current.GoToAsync(state: nameof(Views.ShowAllProductsPage), animate: true, new Dictionary<string, object>
+            await Shell.Current.GoToAsync(state: nameof(ShowAllProductsPage), animate: true, new Dictionary<string, object>
             {
                 ["ShowType"] = "Discount"
             });
@@ -72,7 +72,7 @@ namespace RalteRex.ViewModels
 
             if (resetPassword == "true")
             {
-                await Shell.Current.GoToAsync(nameof(Views.ChangePasswordPage), true);
+                await Shell.Current.GoToAsync(nameof(ChangePasswordPage), true);
             }
         }
 
@@ -258,7 +258,7 @@ namespace RalteRex.ViewModels
         [RelayCommand]
         async void ShowAllBlogPosts()
         {
-            await Shell.Current.GoToAsync(nameof(Views.BlogPostDetailsPage), true, new Dictionary<string, object>
+            await Shell.Current.GoToAsync(nameof(BlogPostDetailsPage), true, new Dictionary<string, object>
             {
                 ["WebUrl"] = Urls.URL_AllBlog
             });
@@ -267,7 +267,7 @@ namespace RalteRex.ViewModels
         [RelayCommand]
         async void GotoNotifications()
         {
-            await Shell.Current.GoToAsync(state: nameof(Views.NotificationsPage), animate: true);
+            await Shell.Current.GoToAsync(state: nameof(NotificationsPage), animate: true);
         }
 
         [RelayCommand]

@@ -1,17 +1,10 @@
-using RalteRex.PopUps;
-using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using System.Collections.ObjectModel;
 using Dto;
-using Entity;
 using Utility;
-using Service;
 using System.Text.Json;
-using RalteRex.Pages;
-using CommunityToolkit.Maui.Core.Extensions;
 using System.ComponentModel.Design;
-using AndroidX.Lifecycle;
 using Services;
 
 namespace RalteRex.ViewModels
@@ -106,7 +99,7 @@ namespace RalteRex.ViewModels
                 await Shell.Current.Navigation.PopAsync();
         }
 
-        public async void OnButtonSelected(Dto.Button selectedButton)
+        public async void OnButtonSelected(Button selectedButton)
         {
             if (selectedButton.IsLeaf)
             {
@@ -116,7 +109,7 @@ namespace RalteRex.ViewModels
                 if (!selectedButton.IsPublic && SharedPreference.GetValue(SharedKeys.ProfileLevel.ToString()) != "1")
                     await Shell.Current.GoToAsync(nameof(CompleteProfilePage), animate: true);
                 else
-                await Shell.Current.GoToAsync(nameof(FilePage), true, new Dictionary<string, object>
+                await Shell.Current.GoToAsync(nameof(Views.FilePage), true, new Dictionary<string, object>
                 {
                     {"ButtonId", selectedButton.Id},
                 });

@@ -1,5 +1,4 @@
 using Dto;
-using Entity;
 using Services;
 
 namespace RalteRex.ViewModels;

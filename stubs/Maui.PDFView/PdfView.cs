@@ -1,0 +1,20 @@
+// Stand-in for the Maui.PDFView control, which NuGet does not serve here: no PDF renderer exists,
+// so it keeps the file it was given, which the phone's screen shows.
+using Microsoft.Maui.Controls;
+
+namespace Maui.PDFView
+{
+    public class PdfView : View
+    {
+        public static readonly BindableProperty UriProperty =
+            BindableProperty.Create(nameof(Uri), typeof(string), typeof(PdfView));
+        public static readonly BindableProperty IsHorizontalProperty =
+            BindableProperty.Create(nameof(IsHorizontal), typeof(bool), typeof(PdfView), false);
+        public static readonly BindableProperty MaxZoomProperty =
+            BindableProperty.Create(nameof(MaxZoom), typeof(float), typeof(PdfView), 4f);
+
+        public string Uri { get => (string)GetValue(UriProperty); set => SetValue(UriProperty, value); }
+        public bool IsHorizontal { get => (bool)GetValue(IsHorizontalProperty); set => SetValue(IsHorizontalProperty, value); }
+        public float MaxZoom { get => (float)GetValue(MaxZoomProperty); set => SetValue(MaxZoomProperty, value); }
+    }
+}
