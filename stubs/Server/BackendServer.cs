@@ -94,18 +94,18 @@ public static class BackendServer
             return Ok(new { FirstName = u.FirstName ?? "", LastName = u.LastName ?? "", u.ProfileLevel, u.IsResetPassword }, "خوش آمدید");
         }
 
-        object Pack(Course c) => new
+        object PackJson(Course c) => new
         {
             c.Id, c.Title, c.Description, ImageUrl = c.Image, c.Slug, StudentCount = c.Students,
             CoursePacksCount = s.Packages.Count(p => p.CourseId == c.Id), c.Price, c.Discount,
         };
-        object Package(Package p, User? u) => new
+        object PackageJson(Package p, User? u) => new
         {
             p.Id, p.Name, p.Description, IsRanked = u?.RankedPacks.Contains(p.Id) ?? false, HasPack = Store.HasPack(u, p), p.BuyCount,
             p.Discount, HasImage = p.Image is not null, IsFavorite = false, ImageUrl = p.Image ?? "", PackLink = $"/Pack/{p.Id}",
             p.Price, Rank = (float)Math.Round(p.Ranks.Average(), 1), p.Seen, CompanyAddress = "تهران، خیابان انقلاب، آکادمی رالترکس",
         };
-        object Button(Btn b) => new
+        object ButtonJson(Btn b) => new
         {
             b.Id, b.PackId, b.Name, b.Description,
             BackgroundColor = b.IsPublic ? "#0D6EFD" : "#6C757D", ForegroundColor = "#FFFFFF", FontFamily = "", Margin = "5", RowColumn = "",
@@ -115,12 +115,12 @@ public static class BackendServer
             PParentButtonId = b.ParentId,   // the level whose list holds this button: where "back" returns to
             IsDeleted = false, ButtonHasLogo = b.Logo is not null, ButtonImageLogo = b.Logo,
         };
-        object File(FileItem f) => new
+        object FileJson(FileItem f) => new
         {
             f.Id, Margin = "5", f.Ordering, f.FileName, TrackingCode = f.Id.ToString("N")[..8].ToUpperInvariant(),
             ContentType = Content.ContentType(f.Extension), f.Extension, RecordVersion = 1, f.ButtonId, IsDeleted = false, PageBgColor = "#FFFFFF", ImageName = "",
         };
-        object Blog(Post p) => new { p.Id, p.Slug, Cover = $"/App_Data_Public/Blog/{p.Slug}.png", PostTitle = p.Title, PostCommentCount = p.Comments, Time = Content.Persian(p.Date) };
+        object BlogJson(Post p) => new { p.Id, p.Slug, Cover = $"/App_Data_Public/Blog/{p.Slug}.png", PostTitle = p.Title, PostCommentCount = p.Comments, Time = Content.Persian(p.Date) };
 
         // A locked (IsPublic false) leaf opens for a signed-in owner of the package whose profile is complete.
         string? Denied(Btn leaf, User? u) =>
@@ -250,24 +250,24 @@ public static class BackendServer
         });
 
         // ---- Catalogue ----
-        api.MapGet("/Package/PackCategories", () => Ok(s.Categories.Where(c => c.ParentId is null).Select(Category)));
+        api.MapGet("/Package/PackCategories", () => Ok(s.Categories.Where(c => c.ParentId is null).Select(CategoryJson)));
         api.MapGet("/Package/PackCategoriesChild", (string? parentId) => Id(parentId) is { } id && s.Categories.Any(c => c.Id == id)
-            ? Ok(s.Categories.Where(c => c.ParentId == id).Select(Category)) : Err(404, "دسته‌بندی یافت نشد"));
+            ? Ok(s.Categories.Where(c => c.ParentId == id).Select(CategoryJson)) : Err(404, "دسته‌بندی یافت نشد"));
         api.MapGet("/Package/NewProducts", (string? parentId, int? pageSize) =>
-            Ok(Under(parentId).OrderByDescending(c => c.Added).Take(pageSize ?? 3).Select(Pack)));
+            Ok(Under(parentId).OrderByDescending(c => c.Added).Take(pageSize ?? 3).Select(PackJson)));
         api.MapGet("/Package/DiscountProducts", (string? parentId, int? pageSize) =>
-            Ok(Under(parentId).Where(c => c.Discount > 0).OrderByDescending(c => c.Discount * 100 / c.Price).Take(pageSize ?? 3).Select(Pack)));
+            Ok(Under(parentId).Where(c => c.Discount > 0).OrderByDescending(c => c.Discount * 100 / c.Price).Take(pageSize ?? 3).Select(PackJson)));
         api.MapGet("/Package/GetCategoryProducts", (string? categoryId) => Id(categoryId) is { } id && s.Categories.Any(c => c.Id == id)
-            ? Ok(Under(categoryId).Select(Pack)) : Err(404, "دسته‌بندی یافت نشد"));
+            ? Ok(Under(categoryId).Select(PackJson)) : Err(404, "دسته‌بندی یافت نشد"));
         api.MapGet("/Package/DisplayProduct", (string? id) => s.Courses.FirstOrDefault(c => c.Id == Id(id) || c.Slug == id) is { } c
-            ? Ok(Pack(c)) : Err(404, "دوره یافت نشد"));
+            ? Ok(PackJson(c)) : Err(404, "دوره یافت نشد"));
         api.MapGet("/Package/GetProductPacks", (string? productId, HttpRequest r) => s.Courses.Any(c => c.Id == Id(productId))
-            ? Ok(s.Packages.Where(p => p.CourseId == Id(productId)).Select(p => Package(p, Known(r)))) : Err(404, "دوره یافت نشد"));
-        api.MapGet("/Package/GetCompanyPacks", (int? take, HttpRequest r) => Ok(s.Packages.Take(take ?? 100).Select(p => Package(p, Known(r)))));
+            ? Ok(s.Packages.Where(p => p.CourseId == Id(productId)).Select(p => PackageJson(p, Known(r)))) : Err(404, "دوره یافت نشد"));
+        api.MapGet("/Package/GetCompanyPacks", (int? take, HttpRequest r) => Ok(s.Packages.Take(take ?? 100).Select(p => PackageJson(p, Known(r)))));
         api.MapGet("/Package/GetPaidProducts", (HttpRequest r) => Known(r) is not { } u ? NoToken()
-            : Ok(s.Courses.Where(c => s.Packages.Any(p => p.CourseId == c.Id && u.Owned.Contains(p.Id))).Select(Pack)));
+            : Ok(s.Courses.Where(c => s.Packages.Any(p => p.CourseId == c.Id && u.Owned.Contains(p.Id))).Select(PackJson)));
         api.MapGet("/Package/GetPaidPacks", (HttpRequest r) => Known(r) is not { } u ? NoToken()
-            : Ok(s.Packages.Where(p => u.Owned.Contains(p.Id)).Select(p => Package(p, u))));
+            : Ok(s.Packages.Where(p => u.Owned.Contains(p.Id)).Select(p => PackageJson(p, u))));
 
         api.MapGet("/Package/Seen", (string? PackId, HttpRequest r) =>
         {
@@ -303,11 +303,11 @@ public static class BackendServer
         {
             if (string.IsNullOrEmpty(ButtonId))
                 return s.Packages.Any(p => p.Id == Id(PackId))
-                    ? Ok(s.Buttons.Where(b => b.PackId == Id(PackId) && b.ParentId is null).OrderBy(b => b.Ordering).Select(Button))
+                    ? Ok(s.Buttons.Where(b => b.PackId == Id(PackId) && b.ParentId is null).OrderBy(b => b.Ordering).Select(ButtonJson))
                     : Err(404, "پکیج یافت نشد");
             if (s.Buttons.FirstOrDefault(b => b.Id == Id(ButtonId)) is not { } button) return Err(404, "دکمه یافت نشد");
-            if (!button.IsLeaf) return Ok(s.Buttons.Where(b => b.ParentId == button.Id).OrderBy(b => b.Ordering).Select(Button));
-            return Denied(button, Known(r)) is { } why ? Err(403, why) : Ok(s.Files.Where(f => f.ButtonId == button.Id).OrderBy(f => f.Ordering).Select(File));
+            if (!button.IsLeaf) return Ok(s.Buttons.Where(b => b.ParentId == button.Id).OrderBy(b => b.Ordering).Select(ButtonJson));
+            return Denied(button, Known(r)) is { } why ? Err(403, why) : Ok(s.Files.Where(f => f.ButtonId == button.Id).OrderBy(f => f.Ordering).Select(FileJson));
         });
 
         // The address the media player plays: a plain string in Data, not JSON.
@@ -328,7 +328,7 @@ public static class BackendServer
         });
 
         // ---- Blog ----
-        api.MapGet("/Blog/GetPosts", (int? pageSize) => Ok(s.Posts.OrderByDescending(p => p.Date).Take(pageSize ?? 5).Select(Blog)));
+        api.MapGet("/Blog/GetPosts", (int? pageSize) => Ok(s.Posts.OrderByDescending(p => p.Date).Take(pageSize ?? 5).Select(BlogJson)));
         api.MapGet("/Blog/ShowPost", (string? slug) => s.Posts.FirstOrDefault(p => p.Slug == slug) is { } p
             ? Ok(new { p.Id, p.Slug, Cover = $"/App_Data_Public/Blog/{p.Slug}.png", PostTitle = p.Title, PostCommentCount = p.Comments, Time = Content.Persian(p.Date), Content = p.Body })
             : Err(404, "نوشته یافت نشد"));
@@ -344,5 +344,5 @@ public static class BackendServer
             : Results.NotFound());
     }
 
-    static object Category(Category c) => new { c.Id, CategoryName = c.Name, ImageUrl = c.Image, c.Description };
+    static object CategoryJson(Category c) => new { c.Id, CategoryName = c.Name, ImageUrl = c.Image, c.Description };
 }

@@ -2,7 +2,8 @@
 // Start: dotnet run --project stubs/Server [--urls http://127.0.0.1:5080]
 // Settings: --urls or RALTEREX_SERVER_URL (default http://127.0.0.1:5080, loopback only);
 //           RALTEREX_MIN_CLIENT_VERSION, the lowest app version allowed to sign in (default 1.0.0).
-// Tests start it in-process instead: BackendServer.Build("http://127.0.0.1:0"), then StartAsync.
+// Tests start it in-process instead: BackendServer.Build("http://127.0.0.1:0"), then StartAsync; the
+// codes "sent by SMS" are in BackendServer.Sms. The seeded data is listed at the top of Store.cs.
 using RalteRex.Server;
 
 var at = Array.IndexOf(args, "--urls");

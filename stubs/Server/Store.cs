@@ -13,6 +13,8 @@
 //   .png .jpg .pdf .mp3 .m3u8 .zip .rar .docx), "فصل اول: مبانی" (public branch: a public and a locked
 //   leaf), "فصل دوم: پروژه" (locked branch: two locked leaves).
 //   blog posts, notifications, the provinces as states.
+// A package is the user's when bought or when it costs nothing; a locked leaf's files open only for a
+// signed-in owner whose profile is complete (ProfileLevel 1).
 using System.Security.Cryptography;
 using System.Text;
 
