@@ -205,6 +205,10 @@ namespace Phone
         static Line Find(IEnumerable<Line> lines, string text, Func<Line, bool> fits, string what)
         {
             var candidates = lines.Where(l => l.Key != null && fits(l)).ToList();
+            // "<text> #n": the n-th of several that show the same text
+            if (Regex.Match(text, @"^(.*\S)\s+#(\d+)$") is { Success: true } nth)
+                return candidates.Where(l => l.Key.Trim() == nth.Groups[1].Value).ElementAtOrDefault(int.Parse(nth.Groups[2].Value) - 1)
+                    ?? throw new PhoneException($"nothing on the screen {what} \"{text}\"");
             return candidates.FirstOrDefault(l => l.Key.Trim() == text.Trim())
                 ?? candidates.FirstOrDefault(l => l.Key.Contains(text.Trim(), StringComparison.Ordinal))
                 ?? throw new PhoneException($"nothing on the screen {what} \"{text}\"");
@@ -385,6 +389,12 @@ namespace Phone
                     return;
                 case ProgressBar progress:
                     Add($"[progress {progress.Progress * 100:0}%]", null);
+                    return;
+                case CommunityToolkit.Maui.Views.MediaElement media:
+                    Add($"[media {media.Source}{(media.IsPlaying ? " (playing)" : "")}]", null);
+                    return;
+                case global::Maui.PDFView.PdfView pdf:
+                    Add($"[pdf {pdf.Uri}]", null);
                     return;
                 case Switch toggle:
                     Add($"[switch {(toggle.IsToggled ? "on" : "off")}]", null);
