@@ -62,6 +62,12 @@ namespace Android.StandIn
             lastBusy = Environment.TickCount64;
         }
 
+        /// <summary>
+        /// A new start of the app: the methods of the last one that wait on a dismissed alert never
+        /// finish, so they no longer count.
+        /// </summary>
+        public void Restart() => Interlocked.Exchange(ref operations, 0);
+
         public bool IsOnThread => Thread.CurrentThread == Thread;
 
         /// <summary>Runs <paramref name="func"/> on the UI thread and returns its result; its exception is rethrown here.</summary>

@@ -26,6 +26,7 @@ namespace Phone
             var launcher = app.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             Outside.Clear();
             Dialog.DismissAll();
+            MainLooper.Main.Restart();
             MainLooper.Main.TakeErrors();
             var activity = MainLooper.Main.Invoke(() =>
             {

@@ -25,6 +25,13 @@ public static class BackendServer
     /// password), by any server of this process.</summary>
     public static readonly ConcurrentDictionary<string, string> Sms = new();
 
+    /// <summary>When set (tests), the lowest client version allowed to sign in, in place of the one
+    /// read from RALTEREX_MIN_CLIENT_VERSION at Build, for every server of this process.</summary>
+    public static string? MinClientVersion;
+
+    /// <summary>The data of the server built last in this process, so tests can see what it received.</summary>
+    public static Store? Last { get; private set; }
+
     static readonly JsonSerializerOptions Json = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
     /// <summary>A server with freshly seeded data that will listen on url (loopback only; port 0 picks a
@@ -39,6 +46,7 @@ public static class BackendServer
         var app = builder.Build();
         var store = new Store(Ver(Environment.GetEnvironmentVariable("RALTEREX_MIN_CLIENT_VERSION") ?? "1.0.0")
             ?? throw new ArgumentException("RALTEREX_MIN_CLIENT_VERSION is not a version"));
+        Last = store;
         var gate = new SemaphoreSlim(1);   // one request at a time: the data is plain collections
         app.Use(async (ctx, next) =>
         {
@@ -137,8 +145,9 @@ public static class BackendServer
         // ---- Account ----
         api.MapPost("/Account/ClientLogin", (LoginRequest q, HttpResponse res) =>
         {
-            if (Ver(q.ClientVersion) is not { } version || version < s.MinClientVersion)
-                return Err(408, $"نسخه جدید برنامه منتشر شده است. برای ادامه، برنامه را به نسخه {s.MinClientVersion.ToString(s.MinClientVersion.Revision > 0 ? 4 : 3)} یا بالاتر بروزرسانی کنید.");
+            var min = Ver(MinClientVersion) ?? s.MinClientVersion;
+            if (Ver(q.ClientVersion) is not { } version || version < min)
+                return Err(408, $"نسخه جدید برنامه منتشر شده است. برای ادامه، برنامه را به نسخه {min.ToString(min.Revision > 0 ? 4 : 3)} یا بالاتر بروزرسانی کنید.");
             var phone = q.CellPhoneNumber?.Trim() ?? "";
             if (!Regex.IsMatch(phone, @"^09\d{9}$")) return Err(400, "شماره تلفن همراه معتبر نیست");
             var user = s.Users.GetValueOrDefault(phone);
