@@ -40,6 +40,9 @@ namespace RalteRex.Services
                     progress?.Report((double)received / total);
             }
             progress?.Report(1);
+            // Progress<T> posts its reports to the caller's context: let them run before the caller
+            // continues, so its own status after the download is not overwritten by them.
+            await Task.Yield();
         }
     }
 }
