@@ -12,7 +12,7 @@ public partial class CTS_ProfilePageViewModel : BaseViewModel
 	#endregion
 
 	#region Properties
-	[ObservableProperty] string? _visionLight = Application.Current.UserAppTheme == AppTheme.Dark ? "dark.png" : "light.png";
+	[ObservableProperty] string? _visionLight = Application.Current.UserAppTheme == AppTheme.Dark ? "light.png" : "dark.png";
 	[ObservableProperty] string _cellPhoneNumber;
 	[ObservableProperty] int _walletBalance;
 	[ObservableProperty] string _userName;

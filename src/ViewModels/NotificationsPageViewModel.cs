@@ -26,6 +26,7 @@ namespace RalteRex.ViewModels {
         /// Only the exact, case-sensitive string "Delete" marks the notification deleted. Any other
         /// value reports it as seen only.
         /// </summary>
+        [RelayCommand]
         public async void ActionMessage(string Action) {
             var item = new UserNotifSeenRequest();
             item.NotifId = Notif.Id;
@@ -87,13 +88,14 @@ namespace RalteRex.ViewModels {
         readonly PostService _postService;
         readonly IAlertService _alertService;
 
-        public NotificationsPageViewModel(GetService getService, PostService postService) : base(getService, postService) {
+        public NotificationsPageViewModel(GetService getService, PostService postService, IAlertService alertService) : base(getService, postService) {
             _postService = postService;
+            _alertService = alertService;
             Notifications = new List<NotificationViewModel>();
             IsFirst = true;
             // The constructor loads the current, non-archived list right away, while IsFirst is
             // still true.
-            GetNotifies(false);
+            GetNotifies1(false);
         }
 
         /// <summary>
@@ -191,7 +193,7 @@ namespace RalteRex.ViewModels {
         async void SelectNotificationItem(NotificationViewModel notification) {
             // From now on, reloads count as repeat loads and skip the first-load notice.
             IsFirst = false;
-            GetNotifies(false);
+            GetNotifies1(false);
         }
     }
 }
