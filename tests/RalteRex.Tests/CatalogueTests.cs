@@ -12,17 +12,6 @@ public class CatalogueTests
     const string EmptyNotice = "زیر مجموعه ای برای نمایش یافت نشد";
     const string Locked = "عدم دسترسی";
 
-    /// <summary>The seeded user with a complete profile, signed in with the password; returns on the home tab.</summary>
-    static Screen SignInSeeded()
-    {
-        var screen = Harness.Start();
-        screen.Type("شماره تلفن همراه", "09121234567");
-        screen.Tap("ورود");
-        screen.Type("گذرواژه", "123456");
-        screen.Tap("شروع");
-        return screen;
-    }
-
     /// <summary>A new user on the demo tree of "ابزارهای پایه" (a package of "فتوشاپ مقدماتی" nobody owns).</summary>
     static Screen OnDemo()
     {
@@ -189,7 +178,7 @@ public class CatalogueTests
     [Fact]
     public void BoughtPackageShowsThePaidTreeAndALockedLeafsFilesWithACompleteProfile()
     {
-        var screen = SignInSeeded();
+        var screen = Harness.SignInSeeded(Harness.Start());
         screen.Tap("آموزش ASP.NET Core");
         screen.Tap("بخش اول: مقدمات");
         var details = screen.Render();
@@ -225,7 +214,7 @@ public class CatalogueTests
     [Fact]
     public void MyCoursesTabListsThePaidCoursesAndACourseItsPackages()
     {
-        var screen = SignInSeeded();
+        var screen = Harness.SignInSeeded(Harness.Start());
         screen.Tap("دوره های من");
         var mine = screen.Render();
         Assert.IsType<MyProductPage>(screen.Page);

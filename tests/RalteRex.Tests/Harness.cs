@@ -1,5 +1,6 @@
 using Phone;
 using RalteRex.Server;
+using Utility;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -34,6 +35,19 @@ public static class Harness
         _ = ServerUrl;
         return Phone.Device.Start(dataFolder ?? Directory.CreateTempSubdirectory("ralterex-phone-").FullName);
     }
+
+    /// <summary>Signs the seeded user with a complete profile in with its password; returns on the home tab.</summary>
+    public static Screen SignInSeeded(Screen screen)
+    {
+        screen.Type("شماره تلفن همراه", "09121234567");
+        screen.Tap("ورود");
+        screen.Type("گذرواژه", "123456");
+        screen.Tap("شروع");
+        return screen;
+    }
+
+    /// <summary>A value the app keeps in its preferences.</summary>
+    public static string Pref(Screen screen, SharedKeys key) => screen.Invoke(() => SharedPreference.GetValue(key.ToString()));
 
     /// <summary>Signs a new number up through the verification page; returns on the home tab.</summary>
     public static Screen SignUp(string number)

@@ -11,8 +11,6 @@ public class ProfileTests
 {
     static Store Server => BackendServer.Last;
 
-    static string Pref(Screen screen, SharedKeys key) => screen.Invoke(() => SharedPreference.GetValue(key.ToString()));
-
     static AppTheme Theme(Screen screen) => screen.Invoke(() => Application.Current.UserAppTheme);
 
     /// <summary>Signs a new number up and opens the profile tab's item showing <paramref name="item"/>.</summary>
@@ -58,10 +56,7 @@ public class ProfileTests
     public void ProfileTabShowsTheUserAndItsDarkModeSwitchIsKeptForTheNextStart()
     {
         var folder = Directory.CreateTempSubdirectory("ralterex-phone-").FullName;
-        var screen = Harness.Start(folder);
-        screen.Type("شماره تلفن همراه", "09121234567");
-        screen.Tap("ورود");
-        SignInWithPassword(screen, "123456");
+        var screen = Harness.SignInSeeded(Harness.Start(folder));
         screen.Tap("پروفایل");
         var text = screen.Render();
         Assert.Contains("علی رضایی", text);
@@ -121,7 +116,7 @@ public class ProfileTests
         var user = Server.Users[number];
         Assert.Equal((1, "مریم", "کریمی", "0012345679", "maryam@example.com", Store.FemaleId, "3", "شیراز"),
             (user.ProfileLevel, user.FirstName, user.LastName, user.NationalCode, user.EmailAddress, user.GenderId, user.StateId, user.CityName));
-        Assert.Equal("1", Pref(screen, SharedKeys.ProfileLevel));
+        Assert.Equal("1", Harness.Pref(screen, SharedKeys.ProfileLevel));
 
         screen.Tap("پروفایل من");
         var text = screen.Render();
@@ -173,8 +168,8 @@ public class ProfileTests
         var user = Server.Users[number];
         Assert.Equal(Store.Sha1("abcdef"), user.PasswordHash);
         Assert.False(user.IsResetPassword);
-        Assert.Equal("abcdef", Pref(screen, SharedKeys.Password));
-        Assert.Equal("false", Pref(screen, SharedKeys.IsResetPassword));
+        Assert.Equal("abcdef", Harness.Pref(screen, SharedKeys.Password));
+        Assert.Equal("false", Harness.Pref(screen, SharedKeys.IsResetPassword));
         Assert.Empty(screen.Errors);
     }
 
@@ -213,7 +208,7 @@ public class ProfileTests
 
         AssertAlert(screen, "خطایی رخ داده است");
         Assert.Equal(Store.Sha1(BackendServer.Sms[number]), Server.Users[number].PasswordHash);
-        Assert.Equal(signedInWith, Pref(screen, SharedKeys.Password));
+        Assert.Equal(signedInWith, Harness.Pref(screen, SharedKeys.Password));
         Assert.Empty(screen.Errors);
     }
 

@@ -34,11 +34,11 @@ public class SignInTests
     [Fact]
     public void KnownNumberSignsInWithItsPasswordAndKeepsNameAndLevel()
     {
-        var screen = SignInSeeded(Harness.Start());
+        var screen = Harness.SignInSeeded(Harness.Start());
         Assert.IsType<MainPage>(screen.Page);
-        Assert.Equal("علی", Pref(screen, SharedKeys.FirstName));
-        Assert.Equal("09121234567", Pref(screen, SharedKeys.PhoneNumber));
-        Assert.Equal("1", Pref(screen, SharedKeys.ProfileLevel));
+        Assert.Equal("علی", Harness.Pref(screen, SharedKeys.FirstName));
+        Assert.Equal("09121234567", Harness.Pref(screen, SharedKeys.PhoneNumber));
+        Assert.Equal("1", Harness.Pref(screen, SharedKeys.ProfileLevel));
         Assert.Empty(screen.Errors);
     }
 
@@ -58,13 +58,13 @@ public class SignInTests
     public void StoredPasswordNoLongerRightAtStartGoesToThePasswordPageAndIsCleared()
     {
         var folder = Directory.CreateTempSubdirectory("ralterex-phone-").FullName;
-        var screen = SignInSeeded(Harness.Start(folder));
+        var screen = Harness.SignInSeeded(Harness.Start(folder));
         screen.Invoke(() => SharedPreference.AddValue(SharedKeys.Password.ToString(), "000000"));   // changed elsewhere
 
         screen = Harness.Start(folder);
         screen.Wait();
         Assert.IsType<LoginApp>(screen.Page);
-        Assert.Equal("", Pref(screen, SharedKeys.Password));
+        Assert.Equal("", Harness.Pref(screen, SharedKeys.Password));
         Assert.Empty(screen.Errors);
     }
 
@@ -155,7 +155,7 @@ public class SignInTests
     public void SignedInOnceTheNextStartSignsInByItself()
     {
         var folder = Directory.CreateTempSubdirectory("ralterex-phone-").FullName;
-        SignInSeeded(Harness.Start(folder));
+        Harness.SignInSeeded(Harness.Start(folder));
 
         var screen = Harness.Start(folder);
         screen.Wait();
@@ -167,7 +167,7 @@ public class SignInTests
     public void LogoutReturnsToLoginAndTheNextStartStaysThere()
     {
         var folder = Directory.CreateTempSubdirectory("ralterex-phone-").FullName;
-        var screen = SignInSeeded(Harness.Start(folder));
+        var screen = Harness.SignInSeeded(Harness.Start(folder));
         screen.Tap("پروفایل");
         screen.Tap("خروج از حساب");
         Assert.IsType<LoginPage>(screen.Page);
@@ -187,15 +187,4 @@ public class SignInTests
         Assert.IsType<LoginApp>(screen.Page);
         return screen;
     }
-
-    static Phone.Screen SignInSeeded(Phone.Screen screen)
-    {
-        screen.Type(Number, "09121234567");
-        screen.Tap("ورود");
-        screen.Type(Password, "123456");
-        screen.Tap("شروع");
-        return screen;
-    }
-
-    static string Pref(Phone.Screen screen, SharedKeys key) => screen.Invoke(() => SharedPreference.GetValue(key.ToString()));
 }
