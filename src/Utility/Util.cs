@@ -167,8 +167,9 @@ namespace Utility
 
         /// <summary>
         /// Ten-digit checksum. The first nine digits are weighted 10 down to 2. When sum % 11 is 2
-        /// or more, the last digit must equal 11 minus it. Example: 0012345679 has a sum of 112, a
-        /// remainder of 2 and a control digit of 9. Null input or a non-digit character throws.
+        /// or more, the last digit must equal 11 minus it; below 2, it must equal the remainder.
+        /// Example: 0012345679 has a sum of 112, a remainder of 2 and a control digit of 9. Null
+        /// input or a non-digit character throws.
         /// </summary>
         public static bool CheckNationalCode(string nationalCode)
         {
@@ -202,6 +203,8 @@ namespace Utility
                 if ((11 - remainOfDivision) != controlNumber)
                     return false;
             }
+            else if (remainOfDivision != controlNumber)
+                return false;
 
             return true;
         }

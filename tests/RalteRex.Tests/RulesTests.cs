@@ -11,6 +11,7 @@ public class RulesTests
     [InlineData("1111111111", false)]  // one repeated digit passes the sum but is refused
     [InlineData("001234567", false)]   // not ten digits
     [InlineData("0000000061", true)]   // remainder 1, below 2
+    [InlineData("1234567890", false)]  // remainder 1, wrong control digit
     public void NationalCodeCheck(string code, bool valid)
     {
         Assert.Equal(valid, Util.CheckNationalCode(code));
