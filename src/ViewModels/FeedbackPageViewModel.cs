@@ -78,7 +78,7 @@ namespace RalteRex.ViewModels
             }
             else
             {
-                await _alertService.ShowAlertAsync("خطا", errorMessage.Message.ToString(), "OK");
+                await _alertService.ShowAlertAsync("خطا", errorMessage.Message, "OK");
             }
         }
     }

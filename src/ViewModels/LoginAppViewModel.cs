@@ -100,11 +100,13 @@ namespace RalteRex.ViewModels
             if (SecurityCheckService.isVirtualDevice)
             {
                 await _alertService.ShowAlertAsync("هشدار امنیتی", "به دلایل امنیتی، اجرای برنامه در شبیه‌ساز مجاز نیست. لطفاً از دستگاه دیگری برای ورود استفاده کنید", "OK");
+                return;
             }
 
             if (SecurityCheckService.IsDeviceCompromised)
             {
                 await _alertService.ShowAlertAsync("هشدار امنیتی", "دستگاه شما Root/Jailbreak شده است. برای اجرای امن برنامه از یک دستگاه سالم استفاده کنید.", "OK");
+                return;
             }
             IsRunning = true;
 
@@ -192,7 +194,7 @@ namespace RalteRex.ViewModels
 
                 bool answer = await Shell.Current.DisplayAlert(
                     "بروزرسانی",
-                       errMsg.Message.ToString(),
+                       errMsg.Message,
                     "OK",
                     "Cancel",
                     FlowDirection.RightToLeft);
@@ -214,7 +216,7 @@ namespace RalteRex.ViewModels
             }
             else
             {
-                await _alertService.ShowAlertAsync("خطا", errMsg.Message.ToString(), "OK");
+                await _alertService.ShowAlertAsync("خطا", errMsg.Message, "OK");
             }
 
         }

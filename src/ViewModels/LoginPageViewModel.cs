@@ -46,10 +46,12 @@ namespace RalteRex.ViewModels
             if (SecurityCheckService.isVirtualDevice)
             {
                 await _alertService.ShowAlertAsync("هشدار امنیتی", "به دلایل امنیتی، اجرای برنامه در شبیه‌ساز مجاز نیست. لطفاً از دستگاه دیگری برای ورود استفاده کنید", "OK");
+                return;
             }
             if(SecurityCheckService.IsDeviceCompromised)
             {
                 await _alertService.ShowAlertAsync("هشدار امنیتی", "دستگاه شما Root/Jailbreak شده است. برای اجرای امن برنامه از یک دستگاه سالم استفاده کنید.", "OK");
+                return;
             }
             IsRunning = true;
             await Task.Delay(1000);
@@ -115,7 +117,7 @@ namespace RalteRex.ViewModels
             else if (httpStatusCode == 408)
             {
                 IsSplash = true;
-                var answer = await Shell.Current.DisplayAlert("بروزرسانی", errorViewModelError.Message.ToString(), "OK", "Cancel", FlowDirection.RightToLeft);
+                var answer = await Shell.Current.DisplayAlert("بروزرسانی", errorViewModelError.Message, "OK", "Cancel", FlowDirection.RightToLeft);
                 if (answer)
                 {
                     var url = Urls.ROOT_URL + "/App_Data_Public/App/ralterex.apk";
@@ -153,7 +155,7 @@ namespace RalteRex.ViewModels
             else
             {
                 IsSplash=true;
-                await _alertService.ShowAlertAsync("خطا", errorViewModelError.Message.ToString(), "OK");
+                await _alertService.ShowAlertAsync("خطا", errorViewModelError.Message, "OK");
             }
 
         }

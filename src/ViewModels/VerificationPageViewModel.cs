@@ -35,13 +35,20 @@ namespace RalteRex.ViewModels
                 return;
             }
             FetchCurrentLogin();
+            if (string.IsNullOrEmpty(VerificationKey))
+            {
+                await _alertService.ShowAlertAsync("خطا", "لطفا کد فعالسازی پیامکی را وارد کنید", "OK");
+                return;
+            }
             if (SecurityCheckService.isVirtualDevice)
             {
                 await _alertService.ShowAlertAsync("هشدار امنیتی", "به دلایل امنیتی، اجرای برنامه در شبیه‌ساز مجاز نیست. لطفاً از دستگاه دیگری برای ورود استفاده کنید", "OK");
+                return;
             }
             if (SecurityCheckService.IsDeviceCompromised)
             {
                 await _alertService.ShowAlertAsync("هشدار امنیتی", "دستگاه شما Root/Jailbreak شده است. برای اجرای امن برنامه از یک دستگاه سالم استفاده کنید.", "OK");
+                return;
             }
             IsRunning = true;
             await Task.Delay(1000);
@@ -95,7 +102,7 @@ namespace RalteRex.ViewModels
             }
             else
             {
-                await _alertService.ShowAlertAsync("خطا", errorViewModelError.Message.ToString(), "OK");
+                await _alertService.ShowAlertAsync("خطا", errorViewModelError.Message, "OK");
             }
         }
         private void FetchCurrentLogin()

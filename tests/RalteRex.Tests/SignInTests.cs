@@ -126,12 +126,19 @@ public class SignInTests
     }
 
     [Fact]
-    public void EmptyNumberAndEmptyPasswordGetTheAppsOwnAlerts()
+    public void EmptyNumberCodeAndPasswordGetTheAppsOwnAlerts()
     {
         var screen = Harness.Start();
         screen.Tap("ورود");
         Assert.Equal("لطفا شماره موبایل خود را وارد کنید", screen.Dialog?.Message);
         screen.Answer("OK");
+
+        screen.Type(Number, Harness.NewNumber());
+        screen.Tap("ورود");
+        screen.Tap("تائید");
+        Assert.Equal("لطفا کد فعالسازی پیامکی را وارد کنید", screen.Dialog?.Message);
+        screen.Answer("OK");
+        Assert.IsType<VerificationPage>(screen.Page);
 
         screen = ToPasswordPage("09121234567");
         screen.Tap("شروع");
@@ -139,6 +146,38 @@ public class SignInTests
         screen.Answer("OK");
         Assert.IsType<LoginApp>(screen.Page);
         Assert.Empty(screen.Errors);
+    }
+
+    [Fact]
+    public void OnAnEmulatorEverySignInPageShowsTheWarningAndSignsNothingIn()
+    {
+        static void Warns(Phone.Screen screen, string field, string value, string button)
+        {
+            var shown = screen.Page;
+            SecurityCheckService.isVirtualDevice = true;
+            try
+            {
+                screen.Type(field, value);
+                screen.Tap(button);
+                Assert.Equal("هشدار امنیتی", screen.Dialog?.Title);
+                screen.Answer("OK");
+                screen.Wait();
+            }
+            finally
+            {
+                SecurityCheckService.isVirtualDevice = false;
+            }
+            Assert.Same(shown, screen.Page);
+            Assert.Empty(screen.Errors);
+        }
+
+        Warns(Harness.Start(), Number, "09121234567", "ورود");
+        Warns(ToPasswordPage("09121234567"), Password, "123456", "شروع");
+        var number = Harness.NewNumber();
+        var screen = Harness.Start();
+        screen.Type(Number, number);
+        screen.Tap("ورود");
+        Warns(screen, Code, BackendServer.Sms[number], "تائید");
     }
 
     [Fact]
