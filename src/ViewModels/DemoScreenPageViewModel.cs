@@ -33,6 +33,12 @@ namespace RalteRex.ViewModels
         [ObservableProperty]
         private Guid? _parentButtonId;
 
+        /// <summary>
+        /// The ParentButtonId of each level above the shown one, pushed as a level opens and popped
+        /// as back leaves it.
+        /// </summary>
+        private readonly Stack<Guid?> _parentButtonIds = new();
+
         private readonly global::Services.GetService _getService;
         private readonly IAlertService _alertService;
         #endregion
@@ -68,10 +74,14 @@ namespace RalteRex.ViewModels
         public async void GetButtons()
         {
             IsRunning = true;
+            var buttonId = ButtonId;
             // Keeps IsRunning true for at least 1.5 seconds before the request is sent.
             await Task.Delay(1500);
             //قسمت دریافت اطلاعات ساختار درختی دمو از سرور
-            var result = await _getService.ButtonGetAsync(ButtonId.ToString(), PackageId.ToString());
+            var result = await _getService.ButtonGetAsync(buttonId.ToString(), PackageId.ToString());
+            // A reply for a level that was left meanwhile is dropped; the newer load shows its own.
+            if (buttonId != ButtonId)
+                return;
             var status = result.Result;
             var buttonsData = result.Data;
             // On any other status Buttons is left as is. After a navigation that means the list
@@ -113,6 +123,7 @@ namespace RalteRex.ViewModels
                 {
                     Ishome = true;
                 }
+                ParentButtonId = _parentButtonIds.TryPop(out var parent) ? parent : null;
             }
             else
                 await Shell.Current.Navigation.PopAsync(true);
@@ -136,6 +147,7 @@ namespace RalteRex.ViewModels
             {
                 Ishome = false;
                 ButtonId = selectedButton.Id;
+                _parentButtonIds.Push(ParentButtonId);
                 // GoBack later reloads the children of this id.
                 ParentButtonId = selectedButton.PParentButtonId;
                 Buttons!.Clear();

@@ -29,6 +29,12 @@ namespace RalteRex.ViewModels
         [ObservableProperty]
         private bool _isRunning;
 
+        /// <summary>
+        /// The ParentButtonId of each level above the shown one, pushed as a level opens and popped
+        /// as back leaves it.
+        /// </summary>
+        private readonly Stack<Guid?> _parentButtonIds = new();
+
         private readonly GetService _getService;
 
         public MainScreenPageViewModel(GetService getService, PostService postService) : base(getService, postService)
@@ -46,8 +52,12 @@ namespace RalteRex.ViewModels
         public async void GetButtons()
         {
             IsRunning = true;
+            var buttonId = ButtonId;
             await Task.Delay(1500);
-            var response = await _getService.ButtonGetAsync(ButtonId.ToString(), PackageId.ToString());
+            var response = await _getService.ButtonGetAsync(buttonId.ToString(), PackageId.ToString());
+            // A reply for a level that was left meanwhile is dropped; the newer load shows its own.
+            if (buttonId != ButtonId)
+                return;
             var result = response.Result;
             var data = response.Data;
             // Buttons is replaced only on a 200 reply; on any other result the list keeps whatever
@@ -94,6 +104,7 @@ namespace RalteRex.ViewModels
                 // No parent means the top level is shown again, so the next back pops the page.
                 if (!ParentButtonId.HasValue)
                     Ishome = true;
+                ParentButtonId = _parentButtonIds.TryPop(out var parent) ? parent : null;
             }
             else
                 await Shell.Current.Navigation.PopAsync();
@@ -118,6 +129,7 @@ namespace RalteRex.ViewModels
             {
                 Ishome = false;
                 ButtonId= selectedButton.Id;
+                _parentButtonIds.Push(ParentButtonId);
                 // Kept so GoBack knows which level to return to.
                 ParentButtonId = selectedButton.PParentButtonId;
                 Buttons.Clear();

@@ -11,7 +11,8 @@
 //              seven courses, some discounted, "مکالمه انگلیسی مقدماتی" free; two or three packages each.
 //   every package has the same button tree: "معرفی دوره" (public leaf holding one file of each kind:
 //   .png .jpg .pdf .mp3 .m3u8 .zip .rar .docx), "فصل اول: مبانی" (public branch: a public and a locked
-//   leaf), "فصل دوم: پروژه" (locked branch: two locked leaves).
+//   leaf, and the public branch "تمرین‌های فصل اول" with a public leaf), "فصل دوم: پروژه" (locked
+//   branch: two locked leaves).
 //   blog posts, notifications, the provinces as states.
 // A package is the user's when bought or when it costs nothing; a locked leaf's files open only for a
 // signed-in owner whose profile is complete (ProfileLevel 1).
@@ -210,6 +211,8 @@ public sealed class Store
         var ch1 = B("ch1", null, "فصل اول: مبانی", "جلسه‌های فصل اول", true, false, 2, "Buttons/chapter.png");
         F(B("s1", ch1, "جلسه ۱: شروع کار", "نصب ابزارها و اولین تمرین", true, true, 1), ("ویدیو جلسه ۱", ".m3u8"), ("جزوه جلسه ۱", ".pdf"));
         F(B("s2", ch1, "جلسه ۲: ابزارها", "آشنایی با ابزارهای کار", false, true, 2), ("ویدیو جلسه ۲", ".m3u8"), ("صوت جلسه ۲", ".mp3"), ("فایل‌های جلسه ۲", ".zip"));
+        var practice = B("practice", ch1, "تمرین‌های فصل اول", "تمرین‌های جلسه‌های فصل اول", true, false, 3);
+        F(B("p1", practice, "تمرین ۱: نصب", "نصب ابزارها", true, true, 1), ("راهنمای تمرین ۱", ".pdf"));
         var ch2 = B("ch2", null, "فصل دوم: پروژه", "پروژه عملی دوره", false, false, 3);
         F(B("s3", ch2, "جلسه ۳: پروژه عملی", "ساخت پروژه از ابتدا", false, true, 1), ("ویدیو جلسه ۳", ".m3u8"), ("سورس پروژه", ".rar"), ("جزوه جلسه ۳", ".pdf"));
         F(B("ex", ch2, "تمرین‌ها", "تمرین‌های پایان فصل", false, true, 2), ("تمرین‌های فصل دوم", ".docx"), ("تصویر نمونه", ".jpg"));

@@ -161,13 +161,27 @@ public class CatalogueTests
         Assert.Empty(screen.Errors);
     }
 
-    [Fact]
-    public void BackInTheDemoClimbsOneLevelThenLeaves()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void BackInTheDemoAndThePaidTreeClimbsOneLevelAtATimeThenLeaves(bool paid)
     {
-        var screen = OnDemo();
+        var screen = paid ? Harness.SignInSeeded(Harness.Start()) : OnDemo();
+        if (paid)
+        {
+            screen.Tap("آموزش ASP.NET Core");
+            screen.Tap("بخش اول: مقدمات");
+            screen.Tap("نمایش");
+        }
+        var tree = screen.Page;
         screen.Tap("فصل اول: مبانی");
+        screen.Tap("تمرین\u200Cهای فصل اول");
+        Assert.Contains("تمرین ۱: نصب", screen.Render());
+
         screen.Tap("back_icon.png");
-        Assert.IsType<DemoScreenPage>(screen.Page);
+        Assert.Contains("جلسه ۱: شروع کار", screen.Render());
+        screen.Tap("back_icon.png");
+        Assert.Same(tree, screen.Page);
         Assert.Contains("فصل دوم: پروژه", screen.Render());
 
         screen.Tap("back_icon.png");
