@@ -4,18 +4,17 @@ namespace Infrastructure
     using Utility;
 
     /// <summary>
-    /// Shared HTTP layer. All subclasses use one static HttpClient, whose default headers are
-    /// rebuilt at the start of every call.
+    /// Shared HTTP layer over the injected HttpClient. The headers go on each request, so calls
+    /// that run at the same time never share or change them.
     /// </summary>
     public abstract class RestService
     {
-        private static HttpClient Http;
+        private readonly HttpClient Http;
         protected string BaseUrl { get; set; }
 
         public RestService(HttpClient http)
         {
-            // Each construction replaces the shared static client for every instance.
-            Http = new HttpClient(new HttpClientHandler());
+            Http = http;
         }
 
         /// <summary>
@@ -35,9 +34,8 @@ namespace Infrastructure
                     endPoint = endPoint + "?" + query;
                 }
 
-                // Cleared first so headers from a previous call are never resent.
-                Http.DefaultRequestHeaders.Clear();
-                Http.DefaultRequestHeaders.Add("ApiKey", Api.Key.ToString());
+                using var request = new HttpRequestMessage(HttpMethod.Get, endPoint);
+                request.Headers.Add("ApiKey", Api.Key.ToString());
                 if (Microsoft.Maui.Devices.DeviceInfo.Platform == Microsoft.Maui.Devices.DevicePlatform.Android
                         || Microsoft.Maui.Devices.DeviceInfo.Platform == Microsoft.Maui.Devices.DevicePlatform.iOS
                         || Microsoft.Maui.Devices.DeviceInfo.Platform == Microsoft.Maui.Devices.DevicePlatform.WinUI
@@ -47,7 +45,7 @@ namespace Infrastructure
                     // passes this check.
                     if (SharedPreference.GetValue(SharedKeys.Token.ToString()) != "0")
                     {
-                        Http.DefaultRequestHeaders.Add("Token", SharedPreference.GetValue(SharedKeys.Token.ToString()));
+                        request.Headers.Add("Token", SharedPreference.GetValue(SharedKeys.Token.ToString()));
                     }
                 }
                 else
@@ -57,13 +55,13 @@ namespace Infrastructure
                     // preferences.
                     if (StaticVariables.Token != null)
                     {
-                        Http.DefaultRequestHeaders.Add("Token", StaticVariables.Token);
+                        request.Headers.Add("Token", StaticVariables.Token);
 
                     }
 
                 }
 
-                response = await Http.GetAsync(endPoint);
+                response = await Http.SendAsync(request);
 
                 // A non-success status throws HttpRequestException here, which the outer catch
                 // handles.
@@ -112,15 +110,15 @@ namespace Infrastructure
             try
             {
                 string endPoint = this.BaseUrl + "/" + url;
-                Http.DefaultRequestHeaders.Clear();
-                Http.DefaultRequestHeaders.Add("ApiKey", Api.Key.ToString());
+                using var request = new HttpRequestMessage(HttpMethod.Post, endPoint) { Content = JsonContent.Create(viewModel) };
+                request.Headers.Add("ApiKey", Api.Key.ToString());
 
                 if (SharedPreference.GetValue(SharedKeys.Token.ToString()) != "0")
                 {
-                    Http.DefaultRequestHeaders.Add("Token", SharedPreference.GetValue(SharedKeys.Token.ToString()));
+                    request.Headers.Add("Token", SharedPreference.GetValue(SharedKeys.Token.ToString()));
                 }
 
-                response = await Http.PostAsJsonAsync<I>(endPoint, viewModel);
+                response = await Http.SendAsync(request);
 
                 response.EnsureSuccessStatusCode();
 
@@ -181,8 +179,8 @@ namespace Infrastructure
             try
             {
                 string endPoint = this.BaseUrl + "/" + url;
-                Http.DefaultRequestHeaders.Clear();
-                Http.DefaultRequestHeaders.Add("ApiKey", Api.Key.ToString());
+                using var request = new HttpRequestMessage(HttpMethod.Post, endPoint) { Content = JsonContent.Create(viewModel) };
+                request.Headers.Add("ApiKey", Api.Key.ToString());
 
                 if (Microsoft.Maui.Devices.DeviceInfo.Platform == Microsoft.Maui.Devices.DevicePlatform.Android
                         || Microsoft.Maui.Devices.DeviceInfo.Platform == Microsoft.Maui.Devices.DevicePlatform.iOS
@@ -191,7 +189,7 @@ namespace Infrastructure
                 {
                     if (SharedPreference.GetValue(SharedKeys.Token.ToString()) != "0")
                     {
-                        Http.DefaultRequestHeaders.Add("Token", SharedPreference.GetValue(SharedKeys.Token.ToString()));
+                        request.Headers.Add("Token", SharedPreference.GetValue(SharedKeys.Token.ToString()));
                     }
                 }
                 else
@@ -199,7 +197,7 @@ namespace Infrastructure
 
                     if (StaticVariables.Token != null)
                     {
-                        Http.DefaultRequestHeaders.Add("Token", StaticVariables.Token);
+                        request.Headers.Add("Token", StaticVariables.Token);
 
                     }
 
@@ -207,7 +205,7 @@ namespace Infrastructure
 
 
 
-                response = await Http.PostAsJsonAsync<I>(endPoint, viewModel);
+                response = await Http.SendAsync(request);
 
                 response.EnsureSuccessStatusCode();
 
