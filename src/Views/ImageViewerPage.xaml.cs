@@ -48,10 +48,15 @@ namespace RalteRex.Views
 
         void OnPanUpdated(object sender, PanUpdatedEventArgs e)
         {
+            if (e.StatusType == GestureStatus.Started)
+            {
+                _xOffset = MainImage.TranslationX;
+                _yOffset = MainImage.TranslationY;
+            }
             if (e.StatusType == GestureStatus.Running)
             {
-                _xOffset = e.TotalX;
-                _yOffset = e.TotalY;
+                MainImage.TranslationX = _xOffset + e.TotalX;
+                MainImage.TranslationY = _yOffset + e.TotalY;
             }
         }
 

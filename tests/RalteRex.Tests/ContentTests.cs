@@ -61,7 +61,7 @@ public class ContentTests
     }
 
     [Fact]
-    public void ImageOpensInTheViewerWithTheWatermarkAndCloseReturns()
+    public void ImageOpensInTheViewerWithTheWatermarkFollowsADragAndCloseReturns()
     {
         var (screen, number) = OnIntroFiles();
         screen.Tap("پوستر دوره");
@@ -70,6 +70,13 @@ public class ContentTests
         var text = screen.Render();
         Assert.Contains($"[image {GetFile("btn:aspnet-core-1:intro", 0)}]", text);
         Assert.Contains(number, text);
+
+        // Two drags: the image follows each, the second from where the first left it.
+        var image = screen.Invoke(() => (Image)((ImageViewerPage)screen.Page).FindByName("MainImage"));
+        var pan = (IPanGestureController)image.GestureRecognizers.OfType<PanGestureRecognizer>().Single();
+        foreach (var (x, y) in new[] { (40.0, 30.0), (-10.0, 5.0) })
+            screen.Invoke(() => { pan.SendPanStarted(image, 1); pan.SendPan(image, x, y, 1); pan.SendPanCompleted(image, 1); });
+        Assert.Equal((30.0, 35.0), screen.Invoke(() => (image.TranslationX, image.TranslationY)));
 
         screen.Tap("✕");
         Assert.IsType<FilePage>(screen.Page);
