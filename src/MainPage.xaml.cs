@@ -170,7 +170,7 @@ public partial class MainPage : ContentPage
             HorizontalOptions = LayoutOptions.End
         };
         showAllDiscountButton.SetBinding(Button.CommandProperty, "ShowAllDiscountCommand");
-        discountHeader.Children.Add(showAllDiscountButton);
+        discountHeader.Add(showAllDiscountButton, 1);
         packagesLayout.Children.Add(discountHeader);
 
         var discountPackagesView = new CollectionView
@@ -220,7 +220,7 @@ public partial class MainPage : ContentPage
             HorizontalOptions = LayoutOptions.End
         };
         showAllNewButton.SetBinding(Button.CommandProperty, "ShowAllNewCommand");
-        newHeader.Children.Add(showAllNewButton);
+        newHeader.Add(showAllNewButton, 1);
         packagesLayout.Children.Add(newHeader);
 
         var newPackagesView = new CollectionView

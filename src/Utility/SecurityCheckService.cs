@@ -27,9 +27,16 @@ namespace Utility
                 // Fallback for su binaries outside the fixed paths; needs which at this exact
                 // location.
                 Java.Lang.Process process = Java.Lang.Runtime.GetRuntime().Exec(new string[] { "/system/xbin/which", "su" });
-                using (BufferedReader in1 = new BufferedReader(new InputStreamReader(process.InputStream)))
+                try
                 {
-                    return !string.IsNullOrEmpty(in1.ReadLine());
+                    using (BufferedReader in1 = new BufferedReader(new InputStreamReader(process.InputStream)))
+                    {
+                        return !string.IsNullOrEmpty(in1.ReadLine());
+                    }
+                }
+                finally
+                {
+                    process.Destroy();
                 }
             }
             catch (Exception ex)

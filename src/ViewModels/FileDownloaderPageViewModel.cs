@@ -57,9 +57,10 @@ namespace RalteRex.ViewModels
                 // thread. P0 shows 0.42 as "42%".
                 var progress = new Progress<double>((progressValue) =>
                 {
+                    // Set first, so the hook's saving status at 100% is the one that stays.
+                    StatusMessage = $"در حال دانلود... {progressValue:P0}";
                     DownloadProgress = progressValue;
                     ProgressText = $"{progressValue:P0}";
-                    StatusMessage = $"در حال دانلود... {progressValue:P0}";
                 });
 
                 await _fileDownloader.DownloadFile(DownloadUrl, FileName, progress);

@@ -95,6 +95,11 @@ namespace RalteRex.ViewModels
             if (selectedFile.Extension == ".m3u8")
             {
                 var result = await _getService.FileMediaGetAsync(selectedFile.Id.ToString());
+                if (result.Result != 200)
+                {
+                    await _alertService.ShowAlertAsync("خطا", result.Errors.FirstOrDefault()?.Message, "OK");
+                    return;
+                }
 
                 var mediaAddress = result.Data;
 

@@ -53,7 +53,7 @@ namespace RalteRex.ViewModels {
             MessageViewModel warning = new ();
             if (Errors.Count != 0) {
                 foreach (var e in Errors) {
-
+                    await _alertService.ShowAlertAsync("خطا", e.Message, "OK");
                 }
             }
             if (Information.Count != 0) {

@@ -115,6 +115,13 @@ namespace Java.Lang
         internal Process(System.Diagnostics.Process process) => this.process = process;
 
         public Stream InputStream => process.StandardOutput.BaseStream;
+
+        /// <summary>Kills the program if it still runs and releases it, as Java's destroy() does.</summary>
+        public void Destroy()
+        {
+            process.Kill();
+            process.Dispose();
+        }
     }
 }
 
