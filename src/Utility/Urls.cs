@@ -19,7 +19,7 @@ namespace Utility
         /// <summary>
         /// ROOT_URL without a trailing slash, or empty if ROOT_URL is null.
         /// </summary>
-        public static string PackImage2 = (ROOT_URL == null ? "" : ROOT_URL);
+        public static string PackImageRoot = (ROOT_URL == null ? "" : ROOT_URL);
         public static string Host = "app-host.example";
         public static string Instagram = "https://www.instagram.com/example_account/";
         public static string Telegram = "tg://resolve?domain=example_account";

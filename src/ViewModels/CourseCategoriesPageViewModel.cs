@@ -59,7 +59,7 @@ namespace RalteRex.ViewModels
                     {
                         if (!string.IsNullOrEmpty(Pack.ImageUrl))
                         {
-                            Pack.ImageUrl = Utility.Urls.PackImage2 + Pack.ImageUrl;
+                            Pack.ImageUrl = Utility.Urls.PackImageRoot + Pack.ImageUrl;
                         }
                         else
                         {

@@ -66,7 +66,7 @@ public partial class CourseDetailsPageViewModel : BaseViewModel
 					// others show the bundled logo.
 					if (pack.HasImage)
 					{
-						pack.ImageUrl = Utility.Urls.PackImage2 + pack.ImageUrl;
+						pack.ImageUrl = Utility.Urls.PackImageRoot + pack.ImageUrl;
 					}
 					else
 					{

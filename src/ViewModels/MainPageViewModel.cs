@@ -76,7 +76,7 @@ namespace RalteRex.ViewModels
             }
         }
 
-        public async void GetPackages1()
+        public async void GetPackages()
         {
             await Task.Delay(1500);
 
@@ -94,7 +94,7 @@ namespace RalteRex.ViewModels
                     {
                         if (package.HasImage)
                         {
-                            package.ImageUrl = Urls.PackImage2 + package.ImageUrl;
+                            package.ImageUrl = Urls.PackImageRoot + package.ImageUrl;
                         }
                         else
                         {
@@ -127,7 +127,7 @@ namespace RalteRex.ViewModels
                     {
                         if (!string.IsNullOrEmpty(pack.ImageUrl))
                         {
-                            pack.ImageUrl = Urls.PackImage2 + pack.ImageUrl;
+                            pack.ImageUrl = Urls.PackImageRoot + pack.ImageUrl;
                         }
                         else
                         {
@@ -160,7 +160,7 @@ namespace RalteRex.ViewModels
                     {
                         if (!string.IsNullOrEmpty(pack.ImageUrl))
                         {
-                            pack.ImageUrl = Urls.PackImage2 + pack.ImageUrl;
+                            pack.ImageUrl = Urls.PackImageRoot + pack.ImageUrl;
                         }
                         else
                         {
@@ -193,7 +193,7 @@ namespace RalteRex.ViewModels
                     {
                         if (!string.IsNullOrEmpty(blog.Cover))
                         {
-                            blog.Cover = Urls.PackImage2 + blog.Cover;
+                            blog.Cover = Urls.PackImageRoot + blog.Cover;
                         }
                         else
                         {

@@ -40,7 +40,7 @@ namespace RalteRex.ViewModels
                         // the bundled logo file.
                         if (item.HasImage)
                         {
-                            item.ImageUrl = Utility.Urls.PackImage2 + item.ImageUrl;
+                            item.ImageUrl = Utility.Urls.PackImageRoot + item.ImageUrl;
                         }
                         else
                         {

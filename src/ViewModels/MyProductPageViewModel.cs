@@ -39,7 +39,7 @@ namespace RalteRex.ViewModels
                         // prefix and the bundled logo.
                         if (!string.IsNullOrEmpty(item.ImageUrl))
                         {
-                            item.ImageUrl = Utility.Urls.PackImage2 + item.ImageUrl;
+                            item.ImageUrl = Utility.Urls.PackImageRoot + item.ImageUrl;
 
                         }
                         else

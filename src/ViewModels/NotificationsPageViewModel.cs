@@ -95,14 +95,14 @@ namespace RalteRex.ViewModels {
             IsFirst = true;
             // The constructor loads the current, non-archived list right away, while IsFirst is
             // still true.
-            GetNotifies1(false);
+            GetNotifies(false);
         }
 
         /// <summary>
         /// IsArchived has no effect here. Each call rebuilds the same sample list with new Guids,
         /// so ids change on every reload.
         /// </summary>
-        public async void GetNotifies(bool IsArchived) {
+        public async void GetSampleNotifies(bool IsArchived) {
             Notifications = new List<NotificationViewModel>{
 
                     new NotificationViewModel(){Id=Guid.NewGuid(), Title="اطلاعیه پشتیبانی",Desc="this is for test"},
@@ -137,7 +137,7 @@ namespace RalteRex.ViewModels {
         /// IsArchived picks the endpoint: false loads current notifications, true loads the ones
         /// already seen.
         /// </summary>
-        public async void GetNotifies1(bool IsArchived) {
+        public async void GetNotifies(bool IsArchived) {
             var item = new UserNotificationRequest();
             item.IsAndroid=Util.isAndroid;
             if (!IsArchived) {
@@ -193,7 +193,7 @@ namespace RalteRex.ViewModels {
         async void SelectNotificationItem(NotificationViewModel notification) {
             // From now on, reloads count as repeat loads and skip the first-load notice.
             IsFirst = false;
-            GetNotifies1(false);
+            GetNotifies(false);
         }
     }
 }

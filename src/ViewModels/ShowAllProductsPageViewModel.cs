@@ -61,7 +61,7 @@ namespace RalteRex.ViewModels
                 {
                     if (!string.IsNullOrEmpty(pack.ImageUrl))
                     {
-                        pack.ImageUrl = Urls.PackImage2 + pack.ImageUrl;
+                        pack.ImageUrl = Urls.PackImageRoot + pack.ImageUrl;
                     }
                     else
                     {
