@@ -4,11 +4,11 @@ public partial class MainPage
 {
     object LoadDataTemplate()
     {
-        var __Img=new Microsoft.Maui.Controls.Image();
-        __Img.SetBinding(Microsoft.Maui.Controls.Image.SourceProperty, new Microsoft.Maui.Controls.Binding("ImageAddress"));
-        __Img.Aspect=Microsoft.Maui.Aspect.AspectFill;
-        __Img.HorizontalOptions=Microsoft.Maui.Controls.LayoutOptions.FillAndExpand;
-        __Img.VerticalOptions=Microsoft.Maui.Controls.LayoutOptions.FillAndExpand;
-        return __Img;
+        var image = new Image();
+        image.SetBinding(Image.SourceProperty, new Binding("ImageAddress"));
+        image.Aspect = Aspect.AspectFill;
+        image.HorizontalOptions = LayoutOptions.FillAndExpand;
+        image.VerticalOptions = LayoutOptions.FillAndExpand;
+        return image;
     }
 }

@@ -13,8 +13,8 @@ public partial class MediaPlayerPage : ContentPage
     protected override void OnDisappearing()
     {
         base.OnDisappearing();
-		medicaControll.Stop();
-		medicaControll.Dispose();
+		mediaElement.Stop();
+		mediaElement.Dispose();
     }
 
 }

@@ -29,7 +29,7 @@ namespace Services
             return await GetAsync<ResponseViewModel>(Urls.URL_BUTTON, "ButtonId="+ButtonId + "&PackId="+PackId);
         }
 
-        public async Task<ResponseViewModel> ComapaniesGetAsync(int index = 0)
+        public async Task<ResponseViewModel> CompaniesGetAsync(int index = 0)
         {
             // Index defaults to 0, the first page.
             return await GetAsync<ResponseViewModel>(Urls.URL_Company, "index=" + index);

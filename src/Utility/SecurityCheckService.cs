@@ -29,9 +29,9 @@ namespace Utility
                 Java.Lang.Process process = Java.Lang.Runtime.GetRuntime().Exec(new string[] { "/system/xbin/which", "su" });
                 try
                 {
-                    using (BufferedReader in1 = new BufferedReader(new InputStreamReader(process.InputStream)))
+                    using (BufferedReader reader = new BufferedReader(new InputStreamReader(process.InputStream)))
                     {
-                        return !string.IsNullOrEmpty(in1.ReadLine());
+                        return !string.IsNullOrEmpty(reader.ReadLine());
                     }
                 }
                 finally

@@ -36,8 +36,8 @@ public partial class CompleteProfilePageViewModel : BaseViewModel
         var result = operation.Data;
         if (operation.Result == 200)
         {
-            var lresult = JsonSerializer.Deserialize<List<State>>(result);
-            States = new ObservableCollection<State>(lresult);
+            var states = JsonSerializer.Deserialize<List<State>>(result);
+            States = new ObservableCollection<State>(states);
         }
 
         GetCurrentProfile();
@@ -49,24 +49,24 @@ public partial class CompleteProfilePageViewModel : BaseViewModel
 
         if (operation.Result == 200)
         {
-            var lresult = JsonSerializer.Deserialize<UserCurrentProfileViewModel>(result);
+            var profile = JsonSerializer.Deserialize<UserCurrentProfileViewModel>(result);
             
-            FirstName = lresult.FirstName.Replace("-----", string.Empty);
-            LastName = lresult.LastName.Replace("-----", string.Empty);
-            City = lresult.CityName.Replace("NULL", string.Empty);
-            NationalCode = lresult.NationalCode.Replace("NULL", string.Empty);
-            EmailAddress = lresult.EmailAddress;
-            if (!string.IsNullOrEmpty(lresult.GenderId))
+            FirstName = profile.FirstName.Replace("-----", string.Empty);
+            LastName = profile.LastName.Replace("-----", string.Empty);
+            City = profile.CityName.Replace("NULL", string.Empty);
+            NationalCode = profile.NationalCode.Replace("NULL", string.Empty);
+            EmailAddress = profile.EmailAddress;
+            if (!string.IsNullOrEmpty(profile.GenderId))
             {
-                if (lresult.GenderId == "ddd75368-1c65-43f8-b8c9-312fa44e8dd9")
+                if (profile.GenderId == "ddd75368-1c65-43f8-b8c9-312fa44e8dd9")
                     SelectedGender = 0;
                 else SelectedGender = 1;
             }
             else SelectedGender = -1;
 
-            if (!string.IsNullOrEmpty(lresult.StateId))
+            if (!string.IsNullOrEmpty(profile.StateId))
             {
-                var selectedState = States.FirstOrDefault(x => x.Id == lresult.StateId);
+                var selectedState = States.FirstOrDefault(x => x.Id == profile.StateId);
                 var idx = States.IndexOf(selectedState);
                 SelectedState = idx;
             }

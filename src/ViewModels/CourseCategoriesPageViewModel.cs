@@ -55,15 +55,15 @@ namespace RalteRex.ViewModels
                 var products = JsonSerializer.Deserialize<List<Pack>>(result.Data!);
                 if (products.Count > 0)
                 {
-                    foreach (var Pack in products)
+                    foreach (var pack in products)
                     {
-                        if (!string.IsNullOrEmpty(Pack.ImageUrl))
+                        if (!string.IsNullOrEmpty(pack.ImageUrl))
                         {
-                            Pack.ImageUrl = Utility.Urls.PackImageRoot + Pack.ImageUrl;
+                            pack.ImageUrl = Utility.Urls.PackImageRoot + pack.ImageUrl;
                         }
                         else
                         {
-                            Pack.ImageUrl = "new_logo.png";
+                            pack.ImageUrl = "new_logo.png";
                         }
                     }
                 }

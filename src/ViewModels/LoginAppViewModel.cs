@@ -171,7 +171,7 @@ namespace RalteRex.ViewModels
             {
                 SharedPreference.AddValue(SharedKeys.IsLogin.ToString(), "true");
 
-                var LoginData = JsonSerializer.Deserialize<Service.Dto.LoginData>(data);
+                var loginData = JsonSerializer.Deserialize<Service.Dto.LoginData>(data);
                 SharedPreference.AddValue(SharedKeys.PhoneNumber.ToString(), request.CellPhoneNumber);
                 if (IsOneTime)
                 {
@@ -182,10 +182,10 @@ namespace RalteRex.ViewModels
                     SharedPreference.AddValue(SharedKeys.Password.ToString(), string.Empty);
                 }
 
-                SharedPreference.AddValue(SharedKeys.FirstName.ToString(), LoginData.FirstName);
-                SharedPreference.AddValue(SharedKeys.LastName.ToString(), LoginData.LastName);
-                SharedPreference.AddValue(SharedKeys.ProfileLevel.ToString(), LoginData.ProfileLevel.ToString());
-                SharedPreference.AddValue(SharedKeys.IsResetPassword.ToString(), LoginData.IsResetPassword.ToString().ToLower());
+                SharedPreference.AddValue(SharedKeys.FirstName.ToString(), loginData.FirstName);
+                SharedPreference.AddValue(SharedKeys.LastName.ToString(), loginData.LastName);
+                SharedPreference.AddValue(SharedKeys.ProfileLevel.ToString(), loginData.ProfileLevel.ToString());
+                SharedPreference.AddValue(SharedKeys.IsResetPassword.ToString(), loginData.IsResetPassword.ToString().ToLower());
                 await Shell.Current.GoToAsync("//tabs");
 
             }

@@ -74,14 +74,14 @@ namespace RalteRex.ViewModels
             List<MessageViewModel> informations = result.Information;
             List<MessageViewModel> warnings = result.Warnings;
             var httpStatusCode = result.Result;
-            var errorViewModelError = new MessageViewModel();
+            var errorMessage = new MessageViewModel();
             var errorViewModelInformation = new MessageViewModel();
             var errorViewModelWarning = new MessageViewModel();
             if (errors.Count != 0)
             {
                 foreach (var error in errors)
                 {
-                    errorViewModelError = error;
+                    errorMessage = error;
                 }
             }
             if (informations.Count != 0)
@@ -117,7 +117,7 @@ namespace RalteRex.ViewModels
             else if (httpStatusCode == 408)
             {
                 IsSplash = true;
-                var answer = await Shell.Current.DisplayAlert("بروزرسانی", errorViewModelError.Message, "OK", "Cancel", FlowDirection.RightToLeft);
+                var answer = await Shell.Current.DisplayAlert("بروزرسانی", errorMessage.Message, "OK", "Cancel", FlowDirection.RightToLeft);
                 if (answer)
                 {
                     var url = Urls.ROOT_URL + "/App_Data_Public/App/ralterex.apk";
@@ -155,7 +155,7 @@ namespace RalteRex.ViewModels
             else
             {
                 IsSplash=true;
-                await _alertService.ShowAlertAsync("خطا", errorViewModelError.Message, "OK");
+                await _alertService.ShowAlertAsync("خطا", errorMessage.Message, "OK");
             }
 
         }

@@ -42,7 +42,7 @@ namespace RalteRex.ViewModels
             source = new List<sliderImage>();
             packageList = new List<Package>();
 
-            CreateMonkeyCollection();
+            CreateSliderImages();
             GetBlogPosts();
             GetDiscountPackages();
             CreateTiles();
@@ -206,7 +206,7 @@ namespace RalteRex.ViewModels
             }
         }
 
-        void CreateMonkeyCollection()
+        void CreateSliderImages()
         {
             source.Add(new sliderImage
             {

@@ -66,23 +66,23 @@ namespace RalteRex.ViewModels
             {
                 var buttons = JsonSerializer.Deserialize<List<Button>>(data);
 
-                foreach (var Button in buttons)
+                foreach (var button in buttons)
                 {
                     // A button's own logo is the logo file name appended to Urls.PackImage;
                     // buttons without one fall back to the package image.
-                    if (Button.ButtonHasLogo)
+                    if (button.ButtonHasLogo)
                     {
-                        Button.BackgroundImageName = Urls.PackImage + Button.ButtonImageLogo;
+                        button.BackgroundImageName = Urls.PackImage + button.ButtonImageLogo;
                     }
                     else
                     {
-                        Button.BackgroundImageName = PackageImage;
+                        button.BackgroundImageName = PackageImage;
                     }
                     // Null colours become empty strings, so the view always gets a string.
-                    Button.BackgroundColor = Button.BackgroundColor ?? "";
-                    Button.ForegroundColor = Button.ForegroundColor ?? "";
-                    Button.BorderBrush = Button.BorderBrush ?? "";
-                    Button.OnButtonSelectedCommand = new Command<Button>(OnButtonSelected);
+                    button.BackgroundColor = button.BackgroundColor ?? "";
+                    button.ForegroundColor = button.ForegroundColor ?? "";
+                    button.BorderBrush = button.BorderBrush ?? "";
+                    button.OnButtonSelectedCommand = new Command<Button>(OnButtonSelected);
                 }
 
                 Buttons = new ObservableCollection<Button>(buttons);

@@ -22,18 +22,17 @@ namespace RalteRex.ViewModels
         public async void GetPackages()
         {
             IsRunning = true;
-            ResponseViewModel productsTypeIState = new();
-            productsTypeIState = await _getService.PaidProductsGetAsync();
-            var resultCode = productsTypeIState.Result;
-            var value = productsTypeIState.Data;
+            var response = await _getService.PaidProductsGetAsync();
+            var resultCode = response.Result;
+            var value = response.Data;
 
             // Only a 200 result replaces AllPackages. Other codes keep what is already shown.
             if (resultCode == 200)
             {
 
-                var categoryPack = JsonSerializer.Deserialize<List<Pack>>(value);
-                if (categoryPack.Count > 0)
-                    foreach (Pack item in categoryPack)
+                var packs = JsonSerializer.Deserialize<List<Pack>>(value);
+                if (packs.Count > 0)
+                    foreach (Pack item in packs)
                     {
                         // Here an empty ImageUrl, not a HasImage flag, chooses between the remote
                         // prefix and the bundled logo.
@@ -50,7 +49,7 @@ namespace RalteRex.ViewModels
                     }
                 // Replacing the whole collection raises one change notification for the bound
                 // list.
-                AllPackages = new ObservableCollection<Pack>(categoryPack);
+                AllPackages = new ObservableCollection<Pack>(packs);
             }
             IsRunning = false;
         }

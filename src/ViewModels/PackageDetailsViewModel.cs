@@ -37,7 +37,7 @@ namespace RalteRex.ViewModels{
         }
 
         [RelayCommand]
-        private void ShowBuyDialoge()
+        private void ShowBuyDialog()
         {
             Console.WriteLine(Package.Name);
         }

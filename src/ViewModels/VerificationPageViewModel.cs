@@ -69,14 +69,14 @@ namespace RalteRex.ViewModels
             List<MessageViewModel> informations = result.Information;
             List<MessageViewModel> warnings = result.Warnings;
             var httpStatusCode = result.Result;
-            var errorViewModelError = new MessageViewModel();
+            var errorMessage = new MessageViewModel();
             var errorViewModelInformation = new MessageViewModel();
             var errorViewModelWarning = new MessageViewModel();
             if (errors.Count != 0)
             {
                 foreach (var error in errors)
                 {
-                    errorViewModelError = error;
+                    errorMessage = error;
                 }
             }
             if (informations.Count != 0)
@@ -102,7 +102,7 @@ namespace RalteRex.ViewModels
             }
             else
             {
-                await _alertService.ShowAlertAsync("خطا", errorViewModelError.Message, "OK");
+                await _alertService.ShowAlertAsync("خطا", errorMessage.Message, "OK");
             }
         }
         private void FetchCurrentLogin()
