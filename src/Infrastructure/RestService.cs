@@ -35,7 +35,7 @@ namespace Infrastructure
                 }
 
                 using var request = new HttpRequestMessage(HttpMethod.Get, endPoint);
-                request.Headers.Add("ApiKey", Api.Key.ToString());
+                request.Headers.Add("ApiKey", Api.Key);
                 if (Microsoft.Maui.Devices.DeviceInfo.Platform == Microsoft.Maui.Devices.DevicePlatform.Android
                         || Microsoft.Maui.Devices.DeviceInfo.Platform == Microsoft.Maui.Devices.DevicePlatform.iOS
                         || Microsoft.Maui.Devices.DeviceInfo.Platform == Microsoft.Maui.Devices.DevicePlatform.WinUI
@@ -111,7 +111,7 @@ namespace Infrastructure
             {
                 string endPoint = this.BaseUrl + "/" + url;
                 using var request = new HttpRequestMessage(HttpMethod.Post, endPoint) { Content = JsonContent.Create(viewModel) };
-                request.Headers.Add("ApiKey", Api.Key.ToString());
+                request.Headers.Add("ApiKey", Api.Key);
 
                 if (SharedPreference.GetValue(SharedKeys.Token.ToString()) != "0")
                 {
@@ -180,7 +180,7 @@ namespace Infrastructure
             {
                 string endPoint = this.BaseUrl + "/" + url;
                 using var request = new HttpRequestMessage(HttpMethod.Post, endPoint) { Content = JsonContent.Create(viewModel) };
-                request.Headers.Add("ApiKey", Api.Key.ToString());
+                request.Headers.Add("ApiKey", Api.Key);
 
                 if (Microsoft.Maui.Devices.DeviceInfo.Platform == Microsoft.Maui.Devices.DevicePlatform.Android
                         || Microsoft.Maui.Devices.DeviceInfo.Platform == Microsoft.Maui.Devices.DevicePlatform.iOS

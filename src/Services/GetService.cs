@@ -21,7 +21,7 @@ namespace Services
         public async Task<ResponseViewModel> PacksGetAsync(string CompanyId)
         {
             // The page size is fixed at 100 items.
-            return await GetAsync<ResponseViewModel>(Urls.URL_PACK, $"CompanyId={CompanyId}&take={100}");
+            return await GetAsync<ResponseViewModel>(Urls.URL_PACK, $"CompanyId={CompanyId}&take=100");
         }
 
         public async Task<ResponseViewModel> ButtonGetAsync(string ButtonId, string PackId)

@@ -150,9 +150,7 @@ namespace Utility
                     arrayIndex++;
                 }
             }
-            var WihoutHtml = new string(array, 0, arrayIndex);
-
-            return WihoutHtml;
+            return new string(array, 0, arrayIndex);
         }
 
         /// <summary>

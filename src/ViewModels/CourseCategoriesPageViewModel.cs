@@ -47,7 +47,6 @@ namespace RalteRex.ViewModels
         }
         public async void GetPackages()
         {
-            ResponseViewModel responseViewModel = new();
             var result = await _getService.GetCategoryProducts(CategoryId);
             var responseCode = result.Result;
             if (responseCode == 200)

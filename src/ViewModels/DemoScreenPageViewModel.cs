@@ -39,7 +39,7 @@ namespace RalteRex.ViewModels
         /// </summary>
         private readonly Stack<Guid?> _parentButtonIds = new();
 
-        private readonly global::Services.GetService _getService;
+        private readonly GetService _getService;
         private readonly IAlertService _alertService;
         #endregion
 
@@ -54,7 +54,7 @@ namespace RalteRex.ViewModels
 
         #endregion
 
-        public DemoScreenPageViewModel(global::Services.GetService getService, global::Services.PostService postService, IAlertService alertService)
+        public DemoScreenPageViewModel(GetService getService, PostService postService, IAlertService alertService)
             : base(getService, postService)
         {
             _getService = getService;

@@ -18,11 +18,11 @@ namespace RalteRex.ViewModels
         [ObservableProperty]
         private string _messageType;
 
-        private readonly global::Services.PostService _postService;
+        private readonly PostService _postService;
         private readonly IAlertService _alertService;
         #endregion
 
-        public FeedbackPageViewModel(global::Services.GetService getService, global::Services.PostService postService, IAlertService alertService) : base(getService, postService)
+        public FeedbackPageViewModel(GetService getService, PostService postService, IAlertService alertService) : base(getService, postService)
         {
             _postService = postService;
             _alertService = alertService;

@@ -34,7 +34,7 @@ namespace RalteRex.ViewModels
         private readonly IFileDownloader _fileDownloader;
         #endregion
 
-        public FileDownloaderPageViewModel(global::Services.GetService getService, global::Services.PostService postService, IFileDownloader fileDownloader) : base(getService, postService)
+        public FileDownloaderPageViewModel(GetService getService, PostService postService, IFileDownloader fileDownloader) : base(getService, postService)
         {
             _fileDownloader = fileDownloader;
         }

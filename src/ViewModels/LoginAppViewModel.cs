@@ -139,8 +139,6 @@ namespace RalteRex.ViewModels
 
 
             Dto.MessageViewModel errMsg = new Dto.MessageViewModel();
-            Dto.MessageViewModel infoMsg = new Dto.MessageViewModel();
-            Dto.MessageViewModel wrngMsg = new Dto.MessageViewModel();
             if (Errors.Count != 0)
             {
                 foreach (Dto.MessageViewModel item in Errors)

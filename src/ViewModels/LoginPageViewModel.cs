@@ -75,8 +75,6 @@ namespace RalteRex.ViewModels
             List<MessageViewModel> warnings = result.Warnings;
             var httpStatusCode = result.Result;
             var errorMessage = new MessageViewModel();
-            var errorViewModelInformation = new MessageViewModel();
-            var errorViewModelWarning = new MessageViewModel();
             if (errors.Count != 0)
             {
                 foreach (var error in errors)

@@ -82,8 +82,8 @@ namespace RalteRex.ViewModels
 
             ResponseViewModel response = await _getService.PacksGetAsync("e70194f5-18ab-4f7f-8bb1-216a3a2c9dbb");
 
-            var result = (int)response.Result;
-            var json = (string)response.Data;
+            var result = response.Result;
+            var json = response.Data;
             if (result == 200)
             {
                 packageList = JsonSerializer.Deserialize<IList<Package>>(json);
@@ -115,8 +115,8 @@ namespace RalteRex.ViewModels
 
             var response = await _getService.NewProducts(null, 3);
 
-            var result = (int)response.Result;
-            var json = (string)response.Data;
+            var result = response.Result;
+            var json = response.Data;
             if (result == 200)
             {
                 var packs = JsonSerializer.Deserialize<IList<Pack>>(json);
@@ -148,8 +148,8 @@ namespace RalteRex.ViewModels
 
             var response = await _getService.DiscountProducts(null, 3);
 
-            var result = (int)response.Result;
-            var json = (string)response.Data;
+            var result = response.Result;
+            var json = response.Data;
             if (result == 200)
             {
                 var packs = JsonSerializer.Deserialize<IList<Pack>>(json);
@@ -181,8 +181,8 @@ namespace RalteRex.ViewModels
 
             var response = await _getService.BlogPosts(3);
 
-            var result = (int)response.Result;
-            var json = (string)response.Data;
+            var result = response.Result;
+            var json = response.Data;
             if (result == 200)
             {
                 var blogs = JsonSerializer.Deserialize<IList<Blog>>(json);
@@ -231,8 +231,8 @@ namespace RalteRex.ViewModels
         {
             ResponseViewModel response = await _getService.PackCategoriesGetAsync();
 
-            var result = (int)response.Result;
-            var json = (string)response.Data;
+            var result = response.Result;
+            var json = response.Data;
 
             if (result == 200)
             {

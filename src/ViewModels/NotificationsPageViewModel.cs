@@ -45,12 +45,7 @@ namespace RalteRex.ViewModels {
             var Errors = results.Errors;
             var Information = results.Information;
             var Warnings = results.Warnings;
-            var Result = results.Result;
-            var Data = results.Data;
 
-            MessageViewModel error = new ();
-            MessageViewModel info = new ();
-            MessageViewModel warning = new ();
             if (Errors.Count != 0) {
                 foreach (var e in Errors) {
                     await _alertService.ShowAlertAsync("خطا", e.Message, "OK");
@@ -152,9 +147,6 @@ namespace RalteRex.ViewModels {
             var Result = Response.Result;
             var Data = Response.Data;
 
-            MessageViewModel error = new ();
-            MessageViewModel info = new ();
-            MessageViewModel warning = new ();
             if (Errors.Count != 0) {
                 foreach (var e in Errors) {
                    
