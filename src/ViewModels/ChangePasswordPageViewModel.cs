@@ -22,7 +22,7 @@ public partial class ChangePasswordPageViewModel:BaseViewModel
     }
 
     [RelayCommand]
-    async Task Login()
+    async Task Submit()
     {
         if (Connectivity.Current.NetworkAccess != NetworkAccess.Internet)
         {
